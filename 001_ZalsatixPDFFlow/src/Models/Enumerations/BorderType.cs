@@ -1,0 +1,10 @@
+namespace Zalsatix.PDFFlow.Models.Enumerations
+{
+    internal enum BorderType
+    {
+        Top,
+        Left,
+        Right,
+        Bottom,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zalsatix.PDFFlow.Models.Enumerations
+{
+    internal enum ContentItemRenderingState
+    {
+        NotRendered,
+        Rendered,
+        RenderFailed
+    }
+}

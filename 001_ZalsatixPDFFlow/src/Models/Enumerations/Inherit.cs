@@ -1,0 +1,8 @@
+namespace Zalsatix.PDFFlow.Models.Enumerations
+{
+	public enum Inherit
+	{
+		Parent, 
+		Default
+	}
+}

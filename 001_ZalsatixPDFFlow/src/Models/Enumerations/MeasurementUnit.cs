@@ -1,0 +1,14 @@
+namespace Zalsatix.PDFFlow.Models.Enumerations
+{
+    public enum MeasurementUnit
+    {
+        Point,
+        Pixel,
+        Millimeter,
+        Centimeter,
+        Percent,
+        Inch,
+        Screen,
+        Page
+    }
+}

@@ -1,0 +1,8 @@
+namespace Zalsatix.PDFFlow.Models.Enumerations
+{
+    public enum RepeatingAreaPriority
+    {
+        Horizontal,
+        Vertical
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zalsatix.PDFFlow.Models.Enumerations
+{
+    public enum TableRowType
+    {
+        Header,
+        Content,
+        Footer
+    }
+}

@@ -1,0 +1,10 @@
+namespace Zalsatix.PDFFlow.Models.Enumerations
+{
+	public enum TabulationLeading
+    {
+		None,
+		DotBottom,
+		DotCenter,
+		BottomLine
+	}
+}

@@ -1,0 +1,9 @@
+namespace Zalsatix.PDFFlow.Models.Enumerations
+{
+	public enum TabulationType
+	{
+		Left,
+		Right,
+		Center
+	}
+}

@@ -1,0 +1,9 @@
+namespace Zalsatix.PDFFlow.Models.Enumerations
+{
+    public enum VerticalAlignment
+    {
+        Top,
+        Center,
+        Bottom
+    }
+}

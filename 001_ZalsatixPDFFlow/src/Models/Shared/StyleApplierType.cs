@@ -1,0 +1,10 @@
+namespace Zalsatix.PDFFlow.Models.Shared
+{
+    internal enum StyleApplierType
+    {
+        Default,
+        Table,    
+        Paragraph,
+        Image
+    }
+}

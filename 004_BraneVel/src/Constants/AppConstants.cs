@@ -1,0 +1,27 @@
+namespace BraneVel.Constants
+{
+    public class AppConstants
+    {
+        public AppConstants()
+        {
+        }
+
+        /// <summary>
+        /// Every endpoint below is built from this base once, when the class is first used, so
+        /// changing it at runtime does not update them.
+        /// </summary>
+        public static string RutaServicio = "https://vendorservice.example/fvvendorservice/";
+
+        public static string RazonSocial = "Comercial Ejemplo";
+
+        public static string Direccion  = "Ciudad Ejemplo";
+
+        public static string LoginPostUrl = RutaServicio + "api/Login";
+
+        public static string SyncGetItemsUrl = RutaServicio + "api/SyncItems/GetItems3";
+
+        public static string ConfigurationUrl = RutaServicio + "api/SyncItems/GetConfiguracion";
+
+        public static string PostSync = RutaServicio + "api/SyncItems/PostSync";
+    }
+}

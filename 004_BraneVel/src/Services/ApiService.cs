@@ -1,0 +1,55 @@
+using Newtonsoft.Json;
+using System;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace BraneVel.Services
+{
+    public static class ApiService<T,J>
+    {
+
+        public static async Task<T> Get(string url)
+        {
+
+            try
+            {
+                HttpClientHandler httpClientHandler = new HttpClientHandler();
+                var _Client = new HttpClient(httpClientHandler);
+                var content = await _Client.GetStringAsync(url);
+                var post = JsonConvert.DeserializeObject<T>(content, new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore });
+
+                return post;
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+
+
+        }
+
+        public static async Task<HttpResponseMessage> Post(string url,J obj)
+        {
+            HttpClientHandler httpClientHandler = new HttpClientHandler();
+            MultipartFormDataContent content = new MultipartFormDataContent();
+            var contenido = JsonConvert.SerializeObject(obj);
+            content.Add(new StringContent(contenido, Encoding.UTF8), "values");
+            var _Client = new HttpClient(httpClientHandler);
+            var response = await _Client.PostAsync(url, content);
+            return response;
+           
+        }
+        public static async Task<HttpResponseMessage> Post(string url, J obj, HttpClient httpClient)
+        {
+            
+            HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(obj), Encoding.UTF8);
+            httpContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
+            var response = await httpClient.PostAsync(url, httpContent);
+            
+            return response;
+           
+        }
+    }
+}
