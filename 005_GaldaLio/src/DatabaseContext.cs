@@ -10,7 +10,7 @@ using Xamarin.Forms.Internals;
 
 namespace GaldaLio
 {
-    [Preserve(AllMembers = true)]
+    [Xamarin.Forms.Internals.Preserve(AllMembers = true)]
     public class DatabaseContext
     {
         readonly SQLiteAsyncConnection connection;

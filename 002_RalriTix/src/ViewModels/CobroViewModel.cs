@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using RalriTix.Helpers;
 using RalriTix.Interfaces;
 using RalriTix.Models;
 using RalriTix.Services;
@@ -18,10 +17,10 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Cliente = GaldaLio.Models.Cliente;
 using ICliente = GaldaLio.Interfaces.ICliente;
-using IDetallePedido = GaldaLio.Interfaces.IDetallePedido;
+using IDetallePedido = GaldaLio.Interfaces.IPedidoDetalle;
 using IPedido = GaldaLio.Interfaces.IPedido;
 using Producto = GaldaLio.Models.Producto;
-using DetallePedido = GaldaLio.Models.DetallePedido;
+using DetallePedido = GaldaLio.Models.PedidoDetalle;
 using Pedido = GaldaLio.Models.Pedido;
 
 namespace RalriTix.ViewModels

@@ -6,7 +6,6 @@ using BraneVel.Interfases;
 using GaldaLio;
 using GaldaLio.Interfaces;
 using GaldaLio.Models;
-using GaldaLio.Services;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -3,6 +3,7 @@ using AutoMapper;
 using BraneVel.Interfases;
 using GaldaLio.Models;
 using GaldaLio.ModelsRequest;
+using Producto = GaldaLio.Models.Producto;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,7 +4,7 @@ namespace RalriTix.Views
 
     using CommonServiceLocator;
 
-    using RalriTix.Infraestructure;
+    using RalriTix.Infrastructure;
     using RalriTix.ViewModels;
 
     using Xamarin.Forms;

@@ -8,7 +8,7 @@ namespace RalriTix.Views
     using RalriTix.ViewModels;
     using System.Timers;
     using CommonServiceLocator;
-    using RalriTix.Infraestructure;
+    using RalriTix.Infrastructure;
     using GaldaLio.Models;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]

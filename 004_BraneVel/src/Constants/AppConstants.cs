@@ -8,9 +8,10 @@ namespace BraneVel.Constants
 
         /// <summary>
         /// Every endpoint below is built from this base once, when the class is first used, so
-        /// changing it at runtime does not update them.
+        /// changing it at runtime does not update them. The setting RUTA_SERVICIO, when set, takes
+        /// the place of the company server's address.
         /// </summary>
-        public static string RutaServicio = "https://vendorservice.example/fvvendorservice/";
+        public static string RutaServicio = System.Environment.GetEnvironmentVariable("RUTA_SERVICIO") ?? "https://vendorservice.example/fvvendorservice/";
 
         public static string RazonSocial = "Comercial Ejemplo";
 

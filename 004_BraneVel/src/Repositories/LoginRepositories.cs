@@ -96,7 +96,9 @@ namespace BraneVel.Repositories
                     Activo = true,
                     Password = Password,
                     Email = Email,
-                    Codigo = configuracion.NroVendedor
+                    Codigo = configuracion.NroVendedor,
+                    Id = configuracion.IdVendedor,
+                    Nombre = configuracion.NombreVendedor
                 };
                 
 

@@ -85,5 +85,28 @@ namespace BraneVel.Repositories
         {
             return await _databaseContext.GetItemsAsync<Producto>();
         }
+
+        public async Task<Producto> Get(long Id)
+        {
+            return await _databaseContext.GetItemAsync<Producto>(Id);
+        }
+
+        public async Task<Producto> Create(Producto obj)
+        {
+            await _databaseContext.SaveItemAsync(obj, true);
+            return obj;
+        }
+
+        public async Task<Producto> Update(Producto obj)
+        {
+            await _databaseContext.SaveItemAsync(obj, false);
+            return obj;
+        }
+
+        public async Task<bool> Delete(long Id)
+        {
+            await _databaseContext.DeleteItemAsync(await _databaseContext.GetItemAsync<Producto>(Id));
+            return true;
+        }
     }
 }

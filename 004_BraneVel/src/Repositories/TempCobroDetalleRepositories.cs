@@ -42,6 +42,18 @@ namespace BraneVel.Repositories
             return await _context.GetItemAsync<TempCobroDetalle>(Id);
         }
 
+        public async Task<TempCobroDetalle> Update(TempCobroDetalle obj)
+        {
+            await _context.SaveItemAsync<TempCobroDetalle>(obj, false);
+            return obj;
+        }
+
+        public async Task<bool> Delete(long Id)
+        {
+            await _context.DeleteItemAsync(await _context.GetItemAsync<TempCobroDetalle>(Id));
+            return true;
+        }
+
         public Task<ICollection<FormaCobro>> GetFormasCobros()
         {
             return _formacobroRepositories.GetFormasCobro();

@@ -1,0 +1,18 @@
+using Xamarin.Forms;
+
+namespace RalriTix
+{
+    /// <summary>
+    /// The app's start: its resources (styles and the view-model locator) and the shell, which
+    /// opens at the login page.
+    /// </summary>
+    public partial class App : Application
+    {
+        public App()
+        {
+            InitializeComponent();
+
+            MainPage = new AppShell();
+        }
+    }
+}
