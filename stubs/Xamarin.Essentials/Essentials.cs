@@ -13,8 +13,11 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading.Tasks;
+
+[assembly: InternalsVisibleTo("Phone")]
 
 namespace Xamarin.Essentials
 {
@@ -100,7 +103,11 @@ namespace Xamarin.Essentials
             }
         }
 
-        private static void OnNetworkChange(object sender, EventArgs e)
+        /// <summary>
+        /// Looks at the network state again and tells the subscribers when it changed; the phone
+        /// calls it when the user changes PHONE_NETWORK_ACCESS.
+        /// </summary>
+        internal static void OnNetworkChange(object sender, EventArgs e)
         {
             var state = State();
             if (state == lastState)
