@@ -1,0 +1,155 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading;
+using Phone;
+using Xunit;
+
+namespace RalriTix.Tests
+{
+    /// <summary>
+    /// The app on the stand-in phone, pointed at the server stand-in, with its data in a fresh
+    /// folder. One phone serves every test: the app is one per process.
+    /// </summary>
+    public sealed class AppFixture : IDisposable
+    {
+        public const string Email = "ana@ventas.example";
+        public const string Password = "clave7";
+
+        static readonly string Root = FindRoot();
+        Process _server;
+
+        public string Url { get; }
+        public string Data { get; } = Path.Combine(Path.GetTempPath(), "ralritix-tests-" + Guid.NewGuid().ToString("N"));
+        public string Outbox => Path.Combine(Data, "outbox");
+        public PhoneHost Phone { get; } = new PhoneHost();
+        public string StartScreen { get; }
+
+        public AppFixture()
+        {
+            var listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            Url = $"http://127.0.0.1:{((System.Net.IPEndPoint)listener.LocalEndpoint).Port}/";
+            listener.Stop();
+            Directory.CreateDirectory(Data);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Data);
+            Environment.SetEnvironmentVariable("PHONE_OUTBOX", Outbox);
+            Environment.SetEnvironmentVariable("RUTA_SERVICIO", Url);
+            StartServer();
+            StartScreen = Phone.Start();
+        }
+
+        /// <summary>
+        /// Starts the server stand-in and waits until it answers.
+        /// </summary>
+        public void StartServer()
+        {
+            var server = NewestServerDll();
+            _server = Process.Start(new ProcessStartInfo("dotnet", $"\"{server}\" --urls {Url.TrimEnd('/')}")
+            {
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            });
+            _server.OutputDataReceived += (s, e) => { };
+            _server.ErrorDataReceived += (s, e) => { };
+            _server.BeginOutputReadLine();
+            _server.BeginErrorReadLine();
+            using var client = new HttpClient();
+            for (var i = 0; i < 100; i++)
+            {
+                try
+                {
+                    client.GetAsync(Url + "api/SyncItems/GetConfiguracion").Result.EnsureSuccessStatusCode();
+                    return;
+                }
+                catch (Exception)
+                {
+                    Thread.Sleep(200);
+                }
+            }
+            throw new InvalidOperationException("the server stand-in did not start");
+        }
+
+        public void StopServer()
+        {
+            if (_server != null && !_server.HasExited)
+            {
+                _server.Kill(true);
+                _server.WaitForExit();
+            }
+            _server = null;
+        }
+
+        /// <summary>
+        /// Runs the phone commands in turn and gives back all they printed.
+        /// </summary>
+        public string Do(params string[] commands)
+        {
+            var output = "";
+            foreach (var command in commands)
+                output += Phone.Do(command);
+            return output;
+        }
+
+        /// <summary>
+        /// Logs in from wherever the app is, through the login page, as a user would.
+        /// </summary>
+        public string Login(string password = Password)
+        {
+            var screen = Phone.Screen();
+            if (!screen.Contains("//LoginPage"))
+                Do("tap CERRAR SESION");
+            return Do($"type Email = {Email}", $"type Contraseña = {password}", "tap Iniciar sesion");
+        }
+
+        /// <summary>
+        /// Logged in, with the catalogue, clients and zones downloaded once.
+        /// </summary>
+        public string LoggedInAndSynced()
+        {
+            if (!_synced)
+            {
+                Login();
+                Do("go //PrincipalPage", "tap Sincronizar");
+                _synced = true;
+            }
+            else if (Phone.Screen().Contains("//LoginPage"))
+                Login();
+            return Phone.Screen();
+        }
+
+        bool _synced;
+
+        public void Dispose()
+        {
+            StopServer();
+        }
+
+        static string NewestServerDll()
+        {
+            string best = null;
+            foreach (var dir in new[] { Path.Combine(Root, "stubs", "Server", "bin"), Path.Combine(Root, ".slots") })
+                if (Directory.Exists(dir))
+                    foreach (var f in Directory.GetFiles(dir, "Server.dll", SearchOption.AllDirectories))
+                        if (File.Exists(Path.ChangeExtension(f, ".runtimeconfig.json"))
+                            && (best == null || File.GetLastWriteTimeUtc(f) > File.GetLastWriteTimeUtc(best)))
+                            best = f;
+            return best ?? throw new FileNotFoundException("Server.dll: build stubs/Server first");
+        }
+
+        static string FindRoot()
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (dir != null && !File.Exists(Path.Combine(dir.FullName, "RalriTix.sln")))
+                dir = dir.Parent;
+            return dir?.FullName ?? throw new DirectoryNotFoundException("RalriTix.sln");
+        }
+    }
+
+    [CollectionDefinition("app")]
+    public class AppCollection : ICollectionFixture<AppFixture>
+    {
+    }
+}
