@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Zalsatix.PDFFlow.Builder.InternalElements;
 using Zalsatix.PDFFlow.Models.Enumerations;
 using Zalsatix.PDFFlow.Models.Shared;
 using Image = Zalsatix.PDFFlow.Models.Content.Image;

@@ -3,9 +3,7 @@ using Zalsatix.PDFFlow.Internal;
 using Zalsatix.PDFFlow.Models.Content;
 using Zalsatix.PDFFlow.Models.Enumerations;
 using Zalsatix.PDFFlow.Models.Exceptions;
-using Zalsatix.PDFFlow.Models.Interfaces;
 using Zalsatix.PDFFlow.Models.Shared;
-using Zalsatix.PDFFlow.Models.Styles;
 using Zalsatix.PDFFlow.Utils;
 using System;
 

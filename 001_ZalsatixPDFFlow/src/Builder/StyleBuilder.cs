@@ -1135,6 +1135,13 @@ namespace Zalsatix.PDFFlow.Builder
 			return this;
 		}
 
+		/// <summary>
+		/// The list level set here, or inherited from the parent builders while the level inherits
+		/// from the parent; null when none is set.
+		/// </summary>
+		internal uint? GetListLevel() =>
+			ListLevel.Value ?? (ListLevel.Inherit == Inherit.Parent ? ParentBuilder?.GetListLevel() : null);
+
 		public StyleBuilder SetListLevel(Inherit inherit)
 		{
 			ListLevel.Inherit = inherit;
@@ -1720,6 +1727,12 @@ namespace Zalsatix.PDFFlow.Builder
 		}
 
 		/// <summary>
+		/// Used for paragraph elements. With fetchDefaults the margins and borders come from the
+		/// document defaults, as in the paragraph build; without it they inherit from the parent.
+		/// </summary>
+		internal NewStyle BuildForParagraph(bool fetchDefaults) => BuildForParagraph(fetchDefaults, fetchDefaults);
+
+		/// <summary>
 		/// Margins stop inheriting, but all four borders inherit from the parent. The parent is
 		/// built with BuildForTable too, so the whole chain resolves with table rules and ends at
 		/// the default table builder.
@@ -1785,13 +1798,13 @@ namespace Zalsatix.PDFFlow.Builder
 
 			// Default border width for image is zero
 			if (BorderLeft.Value.Width == null && BorderLeft.Inherit == Inherit.Default)
-				SetBorderLeftWidth(0);
+				SetBorderLeftWidth(0f);
 			if (BorderTop.Value.Width == null && BorderTop.Inherit == Inherit.Default)
-				SetBorderTopWidth(0);
+				SetBorderTopWidth(0f);
 			if (BorderRight.Value.Width == null && BorderRight.Inherit == Inherit.Default)
-				SetBorderRightWidth(0);
+				SetBorderRightWidth(0f);
 			if (BorderBottom.Value.Width == null && BorderBottom.Inherit == Inherit.Default)
-				SetBorderBottomWidth(0);
+				SetBorderBottomWidth(0f);
 
 			// The parent is built with the general Build, not the image rules, so zero widths
 			// apply to this level only.

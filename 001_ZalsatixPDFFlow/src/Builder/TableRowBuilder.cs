@@ -356,7 +356,7 @@ namespace Zalsatix.PDFFlow.Builder
 			InitStyle();
 			// Only turns on a solid strikethrough when none is set, so an explicit stroke is never
 			// overwritten.
-			if (StyleBuilder.GetFont().Strikethrough == Stroke.Inherit)
+			if (StyleBuilder.GetFont().Strikethrough == Stroke.None)
 			{
 				StyleBuilder.SetFontStrikethrough(Stroke.Solid);
 			}

@@ -124,7 +124,7 @@ namespace Zalsatix.PDFFlow.Layouting
             // last part marked End, with earlier parts written as Beginning and Middle through
             // GetNewContext.
             paragraphUnit.ContentItemPart = paragraphUnit.ContentItemPart == ContentItemPart.Beginning ?
-                                            ContentItemPart.Whole : ContentItemPart.End;
+                                            ContentItemPart.All : ContentItemPart.End;
             return CreateResult(ref paragraphUnit, currentLayoutingItem);
         }
 
@@ -1237,13 +1237,13 @@ namespace Zalsatix.PDFFlow.Layouting
                 switch (numerationStyle)
                 {
                     case NumerationStyle.Arabic:
-                    case NumerationStyle.RomanUppercase:
-                    case NumerationStyle.RomanLowercase:
-                    case NumerationStyle.AlphabeticalUppercase:
-                    case NumerationStyle.AlphabeticalLowercase:
+                    case NumerationStyle.UpperRoman:
+                    case NumerationStyle.LowerRoman:
+                    case NumerationStyle.UpperLatin:
+                    case NumerationStyle.LowerLatin:
                         break;
-                    case NumerationStyle.RussianUppercase:
-                    case NumerationStyle.RussianLowercase:
+                    case NumerationStyle.UpperCyrillic:
+                    case NumerationStyle.LowerCyrillic:
                         // Cyrillic numeration needs the CP1251 code page; the other styles keep
                         // the default encoding (null).
                         encodingName = "CP1251";

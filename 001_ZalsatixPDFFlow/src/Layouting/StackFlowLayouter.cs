@@ -47,7 +47,7 @@ namespace Zalsatix.PDFFlow.Layouting
 
             // The size is applied to a rebuilt copy, and later steps read the Width and Height
             // fields set above.
-            return StackFlowBuilder.FromStackFlow(stackFlow).SetSize(Width, Height).Build();
+            return (StackFlow)StackFlowBuilder.FromStackFlow(stackFlow).SetSize(Width, Height).Build();
         }
         
         internal LayoutResult BuildLayoutResult(LayoutingContext layoutingContext, LayoutUnit unit, 
@@ -191,7 +191,7 @@ namespace Zalsatix.PDFFlow.Layouting
             foreach (var c in item.Content.Where(i => i.State != ContentItemRenderingState.Rendered))
             {
                 var nextLayout = GetContentItemNextLayout(c, contentContext);
-                if (nextLayout.State == LayoutState.NotEnoughtArea)
+                if (nextLayout.State == LayoutState.NotEnoughArea)
                 {
                     // Only the first item that reports too little area throws; later such items
                     // fall through to the containment check below.

@@ -1,7 +1,6 @@
 using System;
 using Zalsatix.PDFFlow.Infrastructure;
 using Zalsatix.PDFFlow.Models.Enumerations;
-using Zalsatix.PDFFlow.Models.Edit;
 using Zalsatix.PDFFlow.Models.Fields;
 using Zalsatix.PDFFlow.Models.Shared;
 

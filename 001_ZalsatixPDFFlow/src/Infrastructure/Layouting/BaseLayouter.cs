@@ -77,6 +77,11 @@ namespace Zalsatix.PDFFlow.Infrastructure.Layouting
         }
 
         /// <summary>
+        /// Converts the given item to the layouter's item type.
+        /// </summary>
+        protected T ToItemType(object item) => ToItemType<T>(item);
+
+        /// <summary>
         /// Converts the given item to the each type
         /// </summary>
         /// <typeparam name="T1"></typeparam>

@@ -1,9 +1,7 @@
 using Zalsatix.PDFFlow.Builder;
 using Zalsatix.PDFFlow.Core.Utility;
 using Zalsatix.PDFFlow.Formatting;
-using Zalsatix.PDFFlow.Formatting.Borders;
 using Zalsatix.PDFFlow.Layouting.Data;
-using Zalsatix.PDFFlow.Models.Content.Containers;
 using Zalsatix.PDFFlow.Models.Enumerations;
 using Zalsatix.PDFFlow.Models.Exceptions;
 using Zalsatix.PDFFlow.Models.Shared;

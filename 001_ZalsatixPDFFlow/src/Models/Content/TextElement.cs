@@ -1,5 +1,4 @@
 using Zalsatix.PDFFlow.Formatting;
-using Zalsatix.PDFFlow.Models.Text;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 

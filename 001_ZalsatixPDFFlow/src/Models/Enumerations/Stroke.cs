@@ -8,6 +8,10 @@ namespace Zalsatix.PDFFlow.Models.Enumerations
 		Solid,
 		Dashed,
 		Dotted,
-		Double
+		Double,
+		/// <summary>
+		/// Another name of <see cref="Solid"/>.
+		/// </summary>
+		Single = Solid
 	}
 }

@@ -34,7 +34,7 @@ namespace Zalsatix.PDFFlow.Models.Shared
         /// gives Width 5. An unset or NaN width gives null.
         /// </summary>
         public XUnit? Width =>
-            LineWidth == null || LineWidth == XUnit.NaN
+            LineWidth == null || LineWidth == XUnit.Null
                 ? null
                 : LineWidth * (Stroke != null && Stroke == Models.Enumerations.Stroke.Double ? 2.5f : 1f);
 

@@ -263,6 +263,17 @@ namespace Zalsatix.PDFFlow.Models.Shared
         public static XUnit FromPercent(float percent, XUnit val) => new XUnit(val.Value * percent/100, val.Type);
 
         /// <summary>
+        /// Gives the value in points; a percent value is taken as that share of this instance. An
+        /// unset value gives 0.
+        /// </summary>
+        internal float TryConvertFromPercent(XUnit value)
+        {
+            if (value.IsNull())
+                return 0f;
+            return value.Type == MeasurementUnit.Percent ? Point * value.Value / 100f : value.Point;
+        }
+
+        /// <summary>
         /// Throws ArgumentException on text the parser rejects.
         /// </summary>
         public static implicit operator XUnit(string value) => XUnitParser.Parse(value);

@@ -1,0 +1,242 @@
+using System;
+using System.Linq;
+using System.Runtime.ExceptionServices;
+using Zalsatix.PDFFlow.Core.Events;
+using Zalsatix.PDFFlow.Events.Data;
+using Zalsatix.PDFFlow.Infrastructure.Layouting;
+using Zalsatix.PDFFlow.Infrastructure.Services;
+using Zalsatix.PDFFlow.Layouting.Data;
+using Zalsatix.PDFFlow.Models.Content;
+using Zalsatix.PDFFlow.Models.Document;
+using Zalsatix.PDFFlow.Models.Enumerations;
+using Zalsatix.PDFFlow.Models.Exceptions;
+using Zalsatix.PDFFlow.Models.Shared;
+using Zalsatix.PDFFlow.Rendering;
+
+namespace Zalsatix.PDFFlow.Controllers
+{
+    /// <summary>
+    /// Lays one section out on pages of its size: every section starts on a new page, and its items
+    /// follow each other in the document flow area, each through its layouter's pipeline. A page is
+    /// added when an item asks for a new context or for a page break; the repeating areas of a page
+    /// are laid out when the page is added.
+    /// </summary>
+    internal class SectionController
+    {
+        private readonly IDocumentService _documentService;
+        private readonly ILayoutProvider _layoutProvider;
+        private readonly IRendererFactory _rendererFactory;
+        private readonly IEventBus _eventBus;
+        private readonly IMultilevelListService _multilevelListService;
+
+        private ControllerContext _controllerContext;
+        private Section _section;
+        private uint _pageNumber;
+        private LayoutEnvelope _flowArea;
+        private bool _pageHasContent;
+
+        public SectionController(IDocumentService documentService, ILayoutProvider layoutProvider, IRendererFactory rendererFactory,
+            IEventBus eventBus, IMultilevelListService multilevelListService)
+        {
+            _documentService = documentService;
+            _layoutProvider = layoutProvider;
+            _rendererFactory = rendererFactory;
+            _eventBus = eventBus;
+            _multilevelListService = multilevelListService;
+        }
+
+        public void Process(ControllerContext controllerContext, Section section)
+        {
+            _controllerContext = controllerContext ?? throw new ArgumentNullException(nameof(controllerContext));
+            _section = section ?? throw new ArgumentNullException(nameof(section));
+
+            AddPage();
+
+            foreach (var item in section.Content.Items.Where(x => x != null))
+            {
+                BreakPage(item.PageBreak);
+                LayoutItem(item);
+            }
+        }
+
+        /// <summary>
+        /// Starts a new page for an item that asks for one; an item already at the top of an empty
+        /// page of the right parity stays there.
+        /// </summary>
+        private void BreakPage(PageBreak pageBreak)
+        {
+            switch (pageBreak)
+            {
+                case PageBreak.NextPage:
+                case PageBreak.NextColumn:
+                    if (_pageHasContent)
+                        AddPage();
+                    break;
+                case PageBreak.NextEvenPage:
+                case PageBreak.NextOddPage:
+                    var parity = pageBreak == PageBreak.NextEvenPage ? 0u : 1u;
+                    if (_pageHasContent || _pageNumber % 2 != parity)
+                        AddPage();
+                    if (_pageNumber % 2 != parity)
+                        AddPage();
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Runs the item's layouter pipeline: each result with a unit is drawn, and a result that
+        /// wants more room gets a context on a new page through the same pipes, until the item is
+        /// complete.
+        /// </summary>
+        private void LayoutItem(IContentItem item)
+        {
+            var layouter = GetLayouter(item);
+            var input = new Pipe<LayoutingContext>();
+            var output = new Pipe<LayoutResult>();
+            var context = CreateFlowContext(input, output);
+
+            layouter.BeginPipeline(item, context);
+            try
+            {
+                input.Writer.Write(context);
+                while (true)
+                {
+                    var result = output.Reader.Read();
+                    if (result.State == LayoutState.Exception)
+                        ExceptionDispatchInfo.Capture(result.Exception).Throw();
+
+                    if (result.Snapshot.Unit != null)
+                    {
+                        Render(result.Snapshot);
+                        _pageHasContent = true;
+                    }
+
+                    if (result.State == LayoutState.Completed)
+                    {
+                        _flowArea = context.WorkArea;
+                        return;
+                    }
+
+                    // Nothing of the item fits even on an empty page, so another page would not
+                    // help.
+                    if (result.Snapshot.Unit == null && !_pageHasContent)
+                        throw new NotEnoughSpaceException($"The {item.GetType().Name} does not fit in the document flow area of an empty page.");
+
+                    AddPage();
+                    context = CreateFlowContext(input, output);
+                    input.Writer.Write(context);
+                }
+            }
+            finally
+            {
+                // Ends the layouter's pipeline task.
+                input.Writer.Complete();
+            }
+        }
+
+        private ILayouter GetLayouter(IContentItem item)
+        {
+            return _layoutProvider.GetLayouter(item.GetType())
+                ?? throw new InvalidOperationException($"No layouter is registered for {item.GetType().FullName}.");
+        }
+
+        private void Render(LayoutSnapshot snapshot)
+        {
+            _rendererFactory.GetRenderer(snapshot.Item).Render(snapshot);
+        }
+
+        private LayoutingContext CreateFlowContext(Pipe<LayoutingContext> input, Pipe<LayoutResult> output)
+        {
+            var context = new LayoutingContext
+            {
+                WorkArea = _flowArea,
+                Page = _section.Page,
+                PageNumber = _pageNumber,
+                IsContextGetFromDocumentFlowArea = true,
+                InputPipe = input,
+                OutputPipe = output
+            };
+            _controllerContext.LayoutingContext = context;
+            return context;
+        }
+
+        /// <summary>
+        /// Adds a page of the section's size, takes its flow area and lays out its repeating areas.
+        /// </summary>
+        private void AddPage()
+        {
+            var page = _section.Page;
+            _pageNumber = _documentService.AddNewPage(page.Width, page.Height);
+            _pageHasContent = false;
+            _eventBus.Publish(new NewPageCreated { PageNumber = _pageNumber });
+
+            var layoutPage = GetLayoutPage();
+            var flowArea = layoutPage != null && layoutPage.DocumentFlowArea.HasValue()
+                ? layoutPage.DocumentFlowArea
+                : GetPageFlowArea(page);
+            _flowArea = new LayoutEnvelope(flowArea.Left, flowArea.Top, flowArea.Width, flowArea.Height);
+
+            if (layoutPage?.RepeatingAreas != null)
+                LayoutRepeatingAreas(layoutPage);
+        }
+
+        /// <summary>
+        /// Odd pages take the odd layout and even pages the even one; either falls back to the
+        /// other when missing.
+        /// </summary>
+        private LayoutPage GetLayoutPage()
+        {
+            var layout = _section.Layout;
+            if (layout == null)
+                return null;
+            return _pageNumber % 2 == 1 ? layout.OddPage ?? layout.EvenPage : layout.EvenPage ?? layout.OddPage;
+        }
+
+        /// <summary>
+        /// The page inside its margins; percent margins are shares of the page width or height.
+        /// </summary>
+        private static Envelope GetPageFlowArea(Page page)
+        {
+            var left = page.Width.TryConvertFromPercent(page.Margins.Left);
+            var right = page.Width.TryConvertFromPercent(page.Margins.Right);
+            var top = page.Height.TryConvertFromPercent(page.Margins.Top);
+            var bottom = page.Height.TryConvertFromPercent(page.Margins.Bottom);
+            return new Envelope(left, top, page.Width - left - right, page.Height - top - bottom);
+        }
+
+        /// <summary>
+        /// Lays each area's items one after another in a fixed context at the area's position, so
+        /// an item that does not fit fails instead of moving on to another page.
+        /// </summary>
+        private void LayoutRepeatingAreas(LayoutPage layoutPage)
+        {
+            _multilevelListService.SetIsRepeatingAreaLayoutedNow(true);
+            try
+            {
+                foreach (var area in layoutPage.RepeatingAreas)
+                {
+                    var context = new LayoutingContext
+                    {
+                        WorkArea = new LayoutEnvelope(area.Position.Left, area.Position.Top, area.Position.Width, area.Position.Height),
+                        Page = _section.Page,
+                        PageNumber = _pageNumber,
+                        Fixed = true
+                    };
+
+                    foreach (var item in area.Content.Items.Where(x => x != null))
+                    {
+                        var result = GetLayouter(item).GetNextLayout(item, context);
+                        if (result.State == LayoutState.Exception)
+                            ExceptionDispatchInfo.Capture(result.Exception).Throw();
+                        if (result.Snapshot.Unit != null)
+                            Render(result.Snapshot);
+                    }
+                }
+            }
+            finally
+            {
+                _multilevelListService.SetIsRepeatingAreaLayoutedNow(false);
+            }
+        }
+    }
+}

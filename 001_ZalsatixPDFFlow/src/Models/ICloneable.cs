@@ -1,0 +1,10 @@
+namespace Zalsatix.PDFFlow.Models
+{
+    /// <summary>
+    /// Typed copy of an object.
+    /// </summary>
+    internal interface ICloneable<out T>
+    {
+        T Clone();
+    }
+}
