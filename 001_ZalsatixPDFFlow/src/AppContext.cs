@@ -40,7 +40,9 @@ namespace Zalsatix.PDFFlow
         private static void Register(IServiceCollection services)
         {
             services.AddScoped<DocumentController>();
-            services.AddTransient<SectionController>();
+            // One section controller per document, so it can finish the page counts after the last
+            // section.
+            services.AddScoped<SectionController>();
             services.AddScoped<INativeDocument, LibharuDocument>();
             services.AddScoped<IDocumentService, DocumentService>();
             services.AddScoped<IOutlineService, OutlineService>();

@@ -91,15 +91,12 @@ namespace Phone
         }
 
         /// <summary>
-        /// Lets DependencyService find each service class of the Android project (RalriTix.Droid).
+        /// Loads the Android project (RalriTix.Droid) as the phone's app package, so that
+        /// DependencyService finds the services it marks with [assembly: Dependency].
         /// </summary>
         private static void RegisterServices()
         {
-            var droid = Assembly.Load("RalriTix.Droid");
-            var register = typeof(DependencyService).GetMethods()
-                .Single(m => m.Name == nameof(DependencyService.Register) && m.GetGenericArguments().Length == 1 && m.GetParameters().Length == 0);
-            foreach (var type in droid.GetTypes().Where(t => t.IsClass && !t.IsAbstract && t.IsPublic && t.Namespace == "RalriTix.Droid.Services"))
-                register.MakeGenericMethod(type).Invoke(null, null);
+            Assembly.Load("RalriTix.Droid");
         }
 
         /// <summary>

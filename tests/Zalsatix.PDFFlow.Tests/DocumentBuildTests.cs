@@ -62,6 +62,27 @@ namespace Zalsatix.PDFFlow.Tests
         }
 
         [Fact]
+        public void Build_PageCountInHeader_ShowsTheDocumentsTotal()
+        {
+            var path = Path.Combine(_folder, "count.pdf");
+            var document = DocumentBuilder.New();
+            document.AddSection(section =>
+            {
+                section.AddHeaderToBothPages(30).AddParagraph("Page ").AddPageNumberToParagraph().AddTextToParagraph(" of ").AddPageCountToParagraph(2);
+                section.AddParagraph(string.Join(" ", Sentences));
+            });
+            // The count is known only after this later section.
+            document.AddSection(section => section.AddParagraph("Last page"));
+
+            document.Build(path);
+
+            var pages = PdfReader.ReadPages(path);
+            Assert.Equal(3, pages.Length);
+            Assert.Equal("Page 1 of 3", pages[0].Split('\n')[0].Trim());
+            Assert.Equal("Page 2 of 3", pages[1].Split('\n')[0].Trim());
+        }
+
+        [Fact]
         public void Build_ToStream_WritesTheSamePdf()
         {
             var path = Path.Combine(_folder, "stream.pdf");

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.ExceptionServices;
 using Zalsatix.PDFFlow.Core.Events;
@@ -10,6 +12,7 @@ using Zalsatix.PDFFlow.Models.Content;
 using Zalsatix.PDFFlow.Models.Document;
 using Zalsatix.PDFFlow.Models.Enumerations;
 using Zalsatix.PDFFlow.Models.Exceptions;
+using Zalsatix.PDFFlow.Models.Fields;
 using Zalsatix.PDFFlow.Models.Shared;
 using Zalsatix.PDFFlow.Rendering;
 
@@ -19,7 +22,8 @@ namespace Zalsatix.PDFFlow.Controllers
     /// Lays one section out on pages of its size: every section starts on a new page, and its items
     /// follow each other in the document flow area, each through its layouter's pipeline. A page is
     /// added when an item asks for a new context or for a page break; the repeating areas of a page
-    /// are laid out when the page is added.
+    /// are laid out when the page is added. One controller serves all sections of a document: the
+    /// page count fields only get their number after the last section, when the total is known.
     /// </summary>
     internal class SectionController
     {
@@ -34,6 +38,7 @@ namespace Zalsatix.PDFFlow.Controllers
         private uint _pageNumber;
         private LayoutEnvelope _flowArea;
         private bool _pageHasContent;
+        private readonly List<PageCountPlace> _pageCounts = new List<PageCountPlace>();
 
         public SectionController(IDocumentService documentService, ILayoutProvider layoutProvider, IRendererFactory rendererFactory,
             IEventBus eventBus, IMultilevelListService multilevelListService)
@@ -57,6 +62,10 @@ namespace Zalsatix.PDFFlow.Controllers
                 BreakPage(item.PageBreak);
                 LayoutItem(item);
             }
+
+            // The document's sections are all taken once the last one is being processed.
+            if (controllerContext.Document.Sections.IsCompleted)
+                DrawPageCounts();
         }
 
         /// <summary>
@@ -143,6 +152,56 @@ namespace Zalsatix.PDFFlow.Controllers
         private void Render(LayoutSnapshot snapshot)
         {
             _rendererFactory.GetRenderer(snapshot.Item).Render(snapshot);
+            if (snapshot.Item is Paragraph)
+                CollectPageCounts(snapshot);
+        }
+
+        /// <summary>
+        /// Notes where the paragraph's page count fields stand: the layouter only reserves their
+        /// room, so the number is drawn there once the document's total is known. The baseline is
+        /// found as the paragraph renderer finds it.
+        /// </summary>
+        private void CollectPageCounts(LayoutSnapshot snapshot)
+        {
+            var unit = snapshot.Unit;
+            var pageHeight = (snapshot.Context.Parent?.Page?.Height).GetValueOrDefault(snapshot.Context.Page.Height);
+            foreach (var line in unit.LayoutUnits)
+            {
+                foreach (var block in line.Blocks.Where(x => x.Element is PageCount))
+                {
+                    _pageCounts.Add(new PageCountPlace
+                    {
+                        PageNumber = snapshot.Context.PageNumber,
+                        Field = (PageCount)block.Element,
+                        X = unit.WorkArea.Left + line.WorkArea.Left + block.WorkArea.Left,
+                        Y = pageHeight - unit.WorkArea.Top - line.WorkArea.Top - block.WorkArea.Top - block.Baseline
+                    });
+                }
+            }
+        }
+
+        /// <summary>
+        /// Writes the custom text and the document's page count into each page count field.
+        /// </summary>
+        private void DrawPageCounts()
+        {
+            var nativeDocument = _documentService.NativeDocument;
+            var total = nativeDocument.CurrentPage.ToString(CultureInfo.InvariantCulture);
+            foreach (var place in _pageCounts)
+            {
+                var font = place.Field.Font.Build();
+                var graphics = nativeDocument.CreateGraphics(place.PageNumber);
+                graphics.SaveState();
+                graphics.BeginText();
+                graphics.MoveTextPosition(place.X, place.Y);
+                graphics.SetFont(font, font.Size, font.EncodingName, nativeDocument);
+                if (!font.Color.IsTransparent)
+                    graphics.SetFillColor(font.Color);
+                graphics.ShowText(place.Field.CustomText + total);
+                graphics.EndText();
+                graphics.RestoreState();
+            }
+            _pageCounts.Clear();
         }
 
         private LayoutingContext CreateFlowContext(Pipe<LayoutingContext> input, Pipe<LayoutResult> output)
@@ -237,6 +296,17 @@ namespace Zalsatix.PDFFlow.Controllers
             {
                 _multilevelListService.SetIsRepeatingAreaLayoutedNow(false);
             }
+        }
+
+        /// <summary>
+        /// A page count field drawn on a page, with the start of its baseline in PDF coordinates.
+        /// </summary>
+        private sealed class PageCountPlace
+        {
+            public uint PageNumber { get; set; }
+            public PageCount Field { get; set; }
+            public float X { get; set; }
+            public float Y { get; set; }
         }
     }
 }

@@ -254,10 +254,13 @@ namespace Zalsatix.PDFFlow.Rendering.Native
             return CurrentTextWidth(text, wordSpacing);
         }
 
+        /// <summary>
+        /// Measures with the font this graphics used last.
+        /// </summary>
         public override float TextWidth(string text, INativeDocument nativeDoc)
         {
             if (_currentFont == null)
-                UseFont(Font.Null, nativeDoc);
+                throw new InvalidOperationException("No font has been used on this page's graphics yet.");
             return CurrentTextWidth(text, 0);
         }
 
@@ -338,10 +341,7 @@ namespace Zalsatix.PDFFlow.Rendering.Native
 
         public override void SetFont(Font font, float size, string encodingName, INativeDocument nativeDoc)
         {
-            var resolved = string.IsNullOrEmpty(encodingName) ? font : new Font(font.Name, font.Size, font.Italic, font.HasItalic,
-                font.Bold, font.HasBold, font.Oblique, font.HasOblique, font.Color, font.Underline, font.UnderlineColor,
-                font.Strikethrough, font.StrikethroughColor, encodingName, font.Path);
-            UseFont(resolved, nativeDoc);
+            UseFont(font, nativeDoc, encodingName);
             _currentFontSize = size;
             _page.SetFontAndSize(_currentFont, size);
         }
@@ -358,13 +358,13 @@ namespace Zalsatix.PDFFlow.Rendering.Native
         /// then a font file (loaded once per document), then the standard fonts by their bold and
         /// italic names, or a CJK font with its style suffix.
         /// </summary>
-        private void UseFont(Font font, INativeDocument nativeDoc)
+        private void UseFont(Font font, INativeDocument nativeDoc, string encodingName = null)
         {
             var name = string.IsNullOrEmpty(font.Name) ? DefaultFontName : font.Name;
             if (HaruNativeDocument != null && HaruNativeDocument.TryGetFontOverrideName(name, out var overrideName))
                 name = overrideName;
 
-            string encoding = font.EncodingName;
+            var encoding = string.IsNullOrEmpty(encodingName) ? font.EncodingName : encodingName;
             if (!string.IsNullOrEmpty(font.Path))
             {
                 name = LoadFontFile(font.Path, nativeDoc);
