@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
-using Android.Content;
 using Android.OS;
 using Zalsatix.PDFFlow.Models.Enumerations;
 using Zalsatix.PDFFlow.Models.Shared;
@@ -24,6 +23,10 @@ using Acr.UserDialogs;
 using Zalsatix.PDFFlow.Builder;
 using Zalsatix.PDFFlow.UserUtils;
 using GaldaLio.Models;
+using RalriTix.Droid.Services;
+using RalriTix.Services;
+
+[assembly: Dependency(typeof(AccessFileImplement))]
 
 namespace RalriTix.Droid.Services
 {

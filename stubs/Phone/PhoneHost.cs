@@ -57,6 +57,8 @@ namespace Phone
             Device.SetIdiom(TargetIdiom.Phone);
             Device.SetFlags(new List<string>());
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+            // The app's own files folder, which a phone always has.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify));
             RegisterServices();
             _ui.Invoke(() =>
             {

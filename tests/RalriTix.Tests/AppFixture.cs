@@ -35,6 +35,7 @@ namespace RalriTix.Tests
             listener.Stop();
             Directory.CreateDirectory(Data);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Data);
+            Environment.SetEnvironmentVariable("HOME", Data);
             Environment.SetEnvironmentVariable("PHONE_OUTBOX", Outbox);
             Environment.SetEnvironmentVariable("RUTA_SERVICIO", Url);
             StartServer();
