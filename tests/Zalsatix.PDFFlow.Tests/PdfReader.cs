@@ -1,4 +1,12 @@
+using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Zalsatix.PDFFlow.Tests
 {
@@ -14,6 +22,47 @@ namespace Zalsatix.PDFFlow.Tests
         /// </summary>
         public static string[] ListImages(string pdfPath) =>
             Run("pdfimages", $"-list \"{pdfPath}\"").Split('\n', System.StringSplitOptions.RemoveEmptyEntries)[2..];
+
+        /// <summary>
+        /// The words of pdftotext -bbox, each with its page (from 1) and its box in points from the
+        /// page's top left corner.
+        /// </summary>
+        public static List<(int Page, string Text, double Left, double Top, double Right, double Bottom)> ReadWords(string pdfPath)
+        {
+            var words = new List<(int, string, double, double, double, double)>();
+            var page = 0;
+            double Number(Match m, int group) => double.Parse(m.Groups[group].Value, CultureInfo.InvariantCulture);
+            foreach (Match m in Regex.Matches(Run("pdftotext", $"-bbox \"{pdfPath}\" -"),
+                         "<page |<word xMin=\"([^\"]+)\" yMin=\"([^\"]+)\" xMax=\"([^\"]+)\" yMax=\"([^\"]+)\">([^<]*)</word>"))
+            {
+                if (m.Value == "<page ")
+                    page++;
+                else
+                    words.Add((page, WebUtility.HtmlDecode(m.Groups[5].Value), Number(m, 1), Number(m, 2), Number(m, 3), Number(m, 4)));
+            }
+            return words;
+        }
+
+        /// <summary>
+        /// The PDF's content streams (not its images), inflated and joined in the order they stand
+        /// in the file, so that the drawing operators can be read.
+        /// </summary>
+        public static string ReadContent(string pdfPath)
+        {
+            var pdf = File.ReadAllBytes(pdfPath);
+            var text = Encoding.Latin1.GetString(pdf);
+            var content = new StringBuilder();
+            foreach (Match m in Regex.Matches(text, @"<<((?:(?!endobj).)*?)>>\s*stream\r?\n", RegexOptions.Singleline))
+            {
+                if (m.Groups[1].Value.Contains("/Image") || !m.Groups[1].Value.Contains("/FlateDecode"))
+                    continue;
+                var start = m.Index + m.Length;
+                var end = text.IndexOf("endstream", start, StringComparison.Ordinal);
+                using var zlib = new ZLibStream(new MemoryStream(pdf, start, end - start), CompressionMode.Decompress);
+                content.Append(new StreamReader(zlib, Encoding.Latin1).ReadToEnd());
+            }
+            return content.ToString();
+        }
 
         private static string Run(string tool, string arguments)
         {

@@ -308,6 +308,18 @@ namespace Zalsatix.PDFFlow.Builder
                 style.BuildForParagraph(), _formatting);
             // The resolved style carries no list level, so it is read from the style chain.
             formatting.ListLevel = formatting.ListLevel ?? style.GetListLevel();
+            // A paragraph given a list level but no list type is an item of its container's
+            // list: the list style of the area or document says how the list is marked.
+            StyleBuilder listStyle = BuilderUtils.GetStyleSet(Container)?.MultiLevelListStyle;
+            if (formatting.ListType == null && formatting.ListLevel.HasValue && listStyle != null)
+            {
+                NewStyle list = listStyle.BuildForParagraph();
+                formatting.ListType = list.ListType;
+                formatting.ListBullet = list.ListBullet;
+                formatting.ListNumeration = list.ListNumeration;
+                formatting.ListLevelLeftIndent = list.ListLevelLeftIndent;
+                formatting.ListHierarchicNumeration = list.ListHierarchicNumeration;
+            }
             List<ParagraphElement> elements = Content.Select(element => BuilderUtils.Build<ParagraphElement>(element)).ToList();
             var paragraph = new Paragraph(formatting, elements, Tabs.ToList());
             paragraph.Validate(nameof(Build));

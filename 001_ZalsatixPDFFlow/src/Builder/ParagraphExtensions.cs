@@ -67,7 +67,7 @@ namespace Zalsatix.PDFFlow.Builder
         }
 
         /// <summary>
-        /// The factory runs once, and its result is added as it is, with no parent set.
+        /// The factory runs once, and its result is added; a text element gets the paragraph as parent.
         /// </summary>
         internal static ParagraphBuilder AddContent(this ParagraphBuilder paragraph, Func<IParagraphElementBuilder> seed)
         {
@@ -76,8 +76,8 @@ namespace Zalsatix.PDFFlow.Builder
         }
 
         /// <summary>
-        /// Only text elements get the paragraph as parent; other element kinds are added without
-        /// one. The parent is set after the element is added.
+        /// Only text elements get the paragraph as parent, when they are added; other element
+        /// kinds are added without one.
         /// </summary>
         internal static ParagraphBuilder AddContent(this ParagraphBuilder paragraph, Func<ICollection<IParagraphElementBuilder>> seed)
         {
@@ -570,8 +570,8 @@ namespace Zalsatix.PDFFlow.Builder
         /// <returns></returns>
         public static ParagraphBuilder AddParagraph(this RepeatingAreaBuilder areaBuilder, string text, bool addTabulationSymbol = false)
         {
-            // The text element is added without a parent or a null check on the text, unlike the
-            // AddText path.
+            // The text element gets the paragraph as parent when added; unlike the AddText path,
+            // the text is not checked for null.
             ParagraphBuilder builder = ParagraphBuilder.FromArea(areaBuilder);
             var textElement = TextElementBuilder.WithContent(text);
             builder.AddContent(textElement);
@@ -690,7 +690,7 @@ namespace Zalsatix.PDFFlow.Builder
         /// <returns></returns>
         public static ParagraphBuilder AddParagraph(this SectionBuilder sectionBuilder, string text, bool addTabulationSymbol = false)
         {
-            // The text element is added as it is, without a parent.
+            // The text element gets the paragraph as parent when added.
             ParagraphBuilder builder = ParagraphBuilder.New(sectionBuilder);
             var textElement = TextElementBuilder.WithContent(text);
             builder.AddContent(textElement);

@@ -221,7 +221,12 @@ namespace Zalsatix.PDFFlow.Builder
         /// <returns></returns>
         public static RepeatingAreaBuilder New(bool isAutomaticallyPositioned, RepeatingAreaType areaType, SectionBuilder sectionBuilder = null)
         {
-            return new RepeatingAreaBuilder(isAutomaticallyPositioned, areaType, sectionBuilder);
+            var area = new RepeatingAreaBuilder(isAutomaticallyPositioned, areaType, sectionBuilder);
+            // An area placed by coordinates joins its section here; the section adds its headers
+            // and footers itself.
+            if (!isAutomaticallyPositioned)
+                sectionBuilder?.AddFixedArea(area);
+            return area;
         }
 
         /// <summary>

@@ -49,6 +49,14 @@ namespace Zalsatix.PDFFlow.Builder
         /// </summary>
         private readonly List<KeyValuePair<RepeatingAreaBuilder, float>> _areas = new List<KeyValuePair<RepeatingAreaBuilder, float>>();
 
+        /// <summary>
+        /// Areas placed by their own coordinates; they lie over the pages and take no room from
+        /// the flow.
+        /// </summary>
+        private readonly List<RepeatingAreaBuilder> _fixedAreas = new List<RepeatingAreaBuilder>();
+
+        internal void AddFixedArea(RepeatingAreaBuilder area) => _fixedAreas.Add(area);
+
         private SectionBuilder()
         {
             UpdatePageSize();
@@ -204,6 +212,8 @@ namespace Zalsatix.PDFFlow.Builder
                 }
                 areas.Add(area.Key.Build());
             }
+
+            areas.AddRange(_fixedAreas.Select(area => area.Build()));
 
             var flowArea = new Envelope(left, top + headerHeight, width, Page.Height - top - bottom - headerHeight - footerHeight);
             var layout = new Layout(new LayoutPage(flowArea, areas), new LayoutPage(flowArea, areas));

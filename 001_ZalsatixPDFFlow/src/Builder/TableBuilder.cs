@@ -1749,8 +1749,6 @@ namespace Zalsatix.PDFFlow.Builder
             int rowCount = 0;
             foreach (TableRowBuilder row in RowsBuilder)
             {
-                PrepareRowCellsCurrentStyle(out StyleBuilder selectStyle, out StyleBuilder altStyle, row);
-
                 // Each row's index counts only previously built rows of the same kind. Header,
                 // footer and content rows are numbered separately.
                 if (row.RowType == TableRowType.Header)
@@ -1759,6 +1757,8 @@ namespace Zalsatix.PDFFlow.Builder
                     row.SetIndex(FooterRows.Count());
                 else
                     row.SetIndex(Rows.Count());
+                RowAdded?.Invoke(row);
+                PrepareRowCellsCurrentStyle(out StyleBuilder selectStyle, out StyleBuilder altStyle, row);
 
                 int colCount = 0;
                 foreach (TableCellBuilder tableCellBuilder in row.CellsBuilder)

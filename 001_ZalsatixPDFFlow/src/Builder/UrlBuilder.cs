@@ -83,11 +83,13 @@ namespace Zalsatix.PDFFlow.Builder
 			NewStyle style = this.StyleBuilder?.BuildForParagraph(false, false)
 				?? styleForText.BuildForParagraph(true, true);
 
-			// Set the default style
-			if(!Formatting.FontColor.HasValue)
+			// Set the default style, unless the link has a style of its own or the paragraph's URL
+			// style, whose look then wins.
+			bool hasUrlStyle = this.StyleBuilder != null || ParagraphBuilder?.GetStyleSet().UrlStyle != null;
+			if(!Formatting.FontColor.HasValue && !hasUrlStyle)
 				Formatting.FontColor = StyleSheet.DefaultUrlColor;
 			
-			if(!Formatting.FontUnderline.HasValue)
+			if(!Formatting.FontUnderline.HasValue && !hasUrlStyle)
 				Formatting.FontUnderline = Stroke.Solid;
 
 			// The underline color follows the font color, whether the user set it or it is the

@@ -57,10 +57,12 @@ namespace Zalsatix.PDFFlow.Controllers
 
             AddPage();
 
-            foreach (var item in section.Content.Items.Where(x => x != null))
+            var items = section.Content.Items.Where(x => x != null).ToList();
+            for (var i = 0; i < items.Count; i++)
             {
-                BreakPage(item.PageBreak);
-                LayoutItem(item);
+                BreakPage(items[i].PageBreak);
+                KeepWithNext(items, i);
+                LayoutItem(items[i]);
             }
 
             // The document's sections are all taken once the last one is being processed.
@@ -90,6 +92,71 @@ namespace Zalsatix.PDFFlow.Controllers
                         AddPage();
                     break;
             }
+        }
+
+        /// <summary>
+        /// Starts a new page before an item kept with the next one when, on the rest of this page,
+        /// the kept items do not fit whole or the item after them could not even begin. The trial
+        /// layout is not drawn, and its list numbers are kept apart from the document's. On an
+        /// empty page nothing moves, since a new page would give no more room.
+        /// </summary>
+        private void KeepWithNext(IList<IContentItem> items, int index)
+        {
+            if (!_pageHasContent || !items[index].KeepWithNext)
+                return;
+
+            var context = new LayoutingContext
+            {
+                WorkArea = _flowArea,
+                Page = _section.Page,
+                PageNumber = _pageNumber,
+                IsContextGetFromDocumentFlowArea = true
+            };
+            var bottom = _flowArea.Top + _flowArea.Height;
+            var fits = true;
+            _multilevelListService.SetIsRepeatingAreaLayoutedNow(true);
+            try
+            {
+                for (var i = index; i < items.Count; i++)
+                {
+                    var item = items[i];
+                    // An item that starts a page of its own is not kept with what comes before.
+                    if (i > index && item.PageBreak != PageBreak.InFlow)
+                        break;
+
+                    // A paragraph is laid out whole in an area reaching past the bottom, so its
+                    // lines can be measured; other layouters report synchronously what fits in
+                    // the rest of the page.
+                    var top = context.WorkArea.Top;
+                    context.WorkArea = new LayoutEnvelope(_flowArea.Left, top, _flowArea.Width, item is Paragraph ? float.MaxValue : bottom - top);
+                    context.Fixed = context.IsCell = item is Paragraph;
+                    var result = GetLayouter(item).GetNextLayout(item, context);
+                    if (result.State == LayoutState.Exception)
+                        ExceptionDispatchInfo.Capture(result.Exception).Throw();
+
+                    var unit = result.Snapshot.Unit;
+                    if (!item.KeepWithNext)
+                    {
+                        var firstLine = unit?.LayoutUnits.FirstOrDefault();
+                        fits = item is Paragraph
+                            ? firstLine != null && unit.WorkArea.Top + firstLine.WorkArea.Top + firstLine.WorkArea.Height <= bottom
+                            : unit != null;
+                        break;
+                    }
+                    if (result.State != LayoutState.Completed || context.WorkArea.Top > bottom)
+                    {
+                        fits = false;
+                        break;
+                    }
+                }
+            }
+            finally
+            {
+                _multilevelListService.SetIsRepeatingAreaLayoutedNow(false);
+            }
+
+            if (!fits)
+                AddPage();
         }
 
         /// <summary>

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
-using System.Threading;
 using HPdf;
 using Zalsatix.PDFFlow.Builder;
 using Zalsatix.PDFFlow.Core;
@@ -303,31 +303,41 @@ namespace Zalsatix.PDFFlow.Rendering.Native
         }
 
         /// <summary>
+        /// The languages whose fonts each native document has made available; libharu refuses to
+        /// register them twice, and a process-wide flag would miss a second document.
+        /// </summary>
+        private static readonly ConditionalWeakTable<HPdfDoc, HashSet<string[]>> EnabledFonts = new ConditionalWeakTable<HPdfDoc, HashSet<string[]>>();
+
+        /// <summary>
         /// Makes libharu's fonts and encodings of a Chinese, Japanese or Korean font available,
-        /// once while the document builder's flag for that language is clear.
+        /// once per document.
         /// </summary>
         public override void EnableMultibyteEncodingAndCIDFont(Font font)
         {
             var name = BaseName(font.Name);
-            if (JapaneseFonts.Contains(name) && Interlocked.Exchange(ref DocumentBuilder.isJapaneseEnabled, 1) == 0)
+            var enabled = EnabledFonts.GetOrCreateValue(_doc);
+            lock (enabled)
             {
-                _doc.UseJPFonts();
-                _doc.UseJPEncodings();
-            }
-            else if (KoreanFonts.Contains(name) && Interlocked.Exchange(ref DocumentBuilder.isKoreanEnabled, 1) == 0)
-            {
-                _doc.UseKRFonts();
-                _doc.UseKREncodings();
-            }
-            else if (ChineseSimplifiedFonts.Contains(name) && Interlocked.Exchange(ref DocumentBuilder.isChineseSimplifiedEnabled, 1) == 0)
-            {
-                _doc.UseCNSFonts();
-                _doc.UseCNSEncodings();
-            }
-            else if (ChineseTraditionalFonts.Contains(name) && Interlocked.Exchange(ref DocumentBuilder.isChineseTraditionalEnabled, 1) == 0)
-            {
-                _doc.UseCNTFonts();
-                _doc.UseCNTEncodings();
+                if (JapaneseFonts.Contains(name) && enabled.Add(JapaneseFonts))
+                {
+                    _doc.UseJPFonts();
+                    _doc.UseJPEncodings();
+                }
+                else if (KoreanFonts.Contains(name) && enabled.Add(KoreanFonts))
+                {
+                    _doc.UseKRFonts();
+                    _doc.UseKREncodings();
+                }
+                else if (ChineseSimplifiedFonts.Contains(name) && enabled.Add(ChineseSimplifiedFonts))
+                {
+                    _doc.UseCNSFonts();
+                    _doc.UseCNSEncodings();
+                }
+                else if (ChineseTraditionalFonts.Contains(name) && enabled.Add(ChineseTraditionalFonts))
+                {
+                    _doc.UseCNTFonts();
+                    _doc.UseCNTEncodings();
+                }
             }
         }
 
