@@ -248,7 +248,8 @@ namespace Phone
                 Thread.Sleep(10);
                 var done = ThreadPool.CompletedWorkItemCount;
                 var busy = _ui.Pending > 0 || _http.InFlight > 0 || ThreadPool.PendingWorkItemCount > 0
-                    || BusyWorkers() > baseline || (done != completed && _input.Waiting == 0);
+                    // A dialog reading its answer holds one worker until the answer comes.
+                    || BusyWorkers() - _input.Waiting > baseline || (done != completed && _input.Waiting == 0);
                 completed = done;
                 if (busy)
                     quiet.Restart();
@@ -396,7 +397,7 @@ namespace Phone
                     screen.Field(depth, "search", search.Placeholder, search.Text, enabled, value => search.Text = value, search.OnSearchButtonPressed);
                     return;
                 case Entry entry:
-                    screen.Field(depth, entry.IsPassword ? "password" : "entry", entry.Placeholder, entry.Text, enabled, value => entry.Text = value, entry.SendCompleted);
+                    screen.Field(depth, entry.IsPassword ? "password" : "entry", entry.Placeholder, entry.Text, enabled, value => TypeInto(entry, value), entry.SendCompleted);
                     return;
                 case Editor editor:
                     screen.Field(depth, "editor", editor.Placeholder, editor.Text, enabled, value => editor.Text = value, null);
@@ -614,6 +615,17 @@ namespace Phone
             return candidates.FirstOrDefault(c => string.Equals(c.Text?.Trim(), target, StringComparison.OrdinalIgnoreCase))
                 ?? candidates.FirstOrDefault(c => c.Text != null && c.Text.Trim().StartsWith(target, StringComparison.OrdinalIgnoreCase))
                 ?? candidates.FirstOrDefault(c => Holds(c.Text, target));
+        }
+
+        /// <summary>
+        /// Typing as a user does: the entry takes the focus, gets the text, and loses the focus
+        /// (its Focused and Unfocused events run).
+        /// </summary>
+        private static void TypeInto(Entry entry, string value)
+        {
+            ((IVisualElementController)entry).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+            entry.Text = value;
+            ((IVisualElementController)entry).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
         }
 
         private static bool Holds(string text, string part)

@@ -74,8 +74,15 @@ namespace RalriTix.ViewModels
             // ZonaSeleccionada stays null when no zone matches the customer's IdZona, and saving
             // then throws when it reads ZonaSeleccionada.Id.
             ZonaSeleccionada = Zonas.Where(x => x.Id == cliente.IdZona).FirstOrDefault();
+            clienteCargado = cliente;
             MapearDatosClienteATempPedido(cliente);
         }
+
+        /// <summary>
+        /// The customer loaded from idcliente, copied again onto the draft that the page's load
+        /// binds, whichever of the two loads ends last.
+        /// </summary>
+        ICliente clienteCargado;
 
         /// <summary>
         /// Copies the customer fields into the bound TempPedido, creating one only when Cliente is
@@ -98,6 +105,7 @@ namespace RalriTix.ViewModels
                     Observaciones = cliente.Observaciones,
                     Telefono = cliente.Telefono,
                     IdInterno = cliente.IdInterno,
+                    IdClienteServidor = cliente.IdClienteServidor,
                     IdZona = cliente.IdZona
                 };
             }
@@ -114,6 +122,7 @@ namespace RalriTix.ViewModels
                 Cliente.Observaciones = cliente.Observaciones;
                 Cliente.IdInterno = cliente.IdInterno;
                 Cliente.IdCliente = cliente.IdCliente;
+                Cliente.IdClienteServidor = cliente.IdClienteServidor;
                 Cliente.IdZona = cliente.IdZona;
             }
             
@@ -243,6 +252,8 @@ namespace RalriTix.ViewModels
                 Cliente = temp;
             else
                 Cliente = new TempPedido();
+            if (clienteCargado != null)
+                MapearDatosClienteATempPedido(clienteCargado);
         }
 
         Command guardarClientePedidoCommand;

@@ -584,7 +584,7 @@ namespace RalriTix.ViewModels
             // currency totals and the PDF read these copied values, not the current FormaCobro.
             CobroDetalle.FechaRegistro = DateTime.Now;
             CobroDetalle.IdFormaPago = FormaCobro.Id;
-            CobroDetalle.DescripcionAdicional = FormaCobro.DescripcionAdicional3;
+            CobroDetalle.DescripcionAdicional = FormaCobro.DescripcionAdicional;
             CobroDetalle.DescripcionFormaPago = FormaCobro.Descripcion;
             CobroDetalle.SimboloFormaPago = FormaCobro.SimboloMoneda;
             CobroDetalle.TipoMonedaFormaPago = FormaCobro.IdMoneda;

@@ -91,8 +91,8 @@ namespace RalriTix.ViewModels
         }
 
         /// <summary>
-        /// Set once the page disappears and never reset here, so image checks and catalogue syncs
-        /// stop for the rest of this view model's life.
+        /// Set when the page disappears, so image checks and catalogue syncs stop until the page
+        /// loads its items again.
         /// </summary>
         bool EsDetener = false;
         decimal progresoImagen = default;
@@ -211,7 +211,10 @@ namespace RalriTix.ViewModels
             // Skipped while a load is already running, so repeated pulls do not start overlapping
             // loads.
             if (!IsBusy)
+            {
+                EsDetener = false;
                 await ObtenerProductos();
+            }
         }
         /// <summary>
         /// Shows the products of the given group, or of the first group when none is given. With no

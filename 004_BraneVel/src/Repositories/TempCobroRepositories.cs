@@ -141,6 +141,7 @@ namespace BraneVel.Repositories
                     Monto = item.Monto,
                     NroFactura = item.NroFactura,
                     RazonSocial = item.RazonSocial,
+                    IdCliente = item.IdCliente,
                     IdInterno = item.IdInterno,
                     SaldoPendiente = item.SaldoPendiente,
                     ValorDescripcionAdicional2 = item.ValorDescripcionAdicional2,

@@ -7,6 +7,7 @@ namespace GaldaLio.Interfaces
     public interface ICliente
     {
         long IdCliente { get; set; }
+        long IdClienteServidor { get; set; }
         string IdInterno { get; set; }
         string Rif { get; set; }
         string RazonSocial { get; set; }
