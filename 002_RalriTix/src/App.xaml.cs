@@ -11,6 +11,7 @@ namespace RalriTix
         public App()
         {
             InitializeComponent();
+            new Xamarin.CommunityToolkit.Initializer.XCTInitCaller().CallInit();
 
             MainPage = new AppShell();
         }
