@@ -1,3 +1,7 @@
+using System.Diagnostics;
+using System.Threading.Tasks;
+using BraneVel.Interfases;
+using CommonServiceLocator;
 using Xunit;
 
 namespace RalriTix.Tests
@@ -17,6 +21,35 @@ namespace RalriTix.Tests
             Assert.Contains("Se finaliza la sincronizacion", principal);
             Assert.Contains("Productos: 6", principal);
             Assert.Contains("Clientes: 3", principal);
+        }
+
+        [Fact]
+        public async Task A_failed_download_asks_whether_to_retry_and_retries()
+        {
+            _app.LoggedInAndSynced();
+            var sync = ServiceLocator.Current.GetInstance<ISyncRepositories>();
+            // An old catalogue version, so that a download that goes through brings products.
+            var settings = ServiceLocator.Current.GetInstance<IConfigurationRepositories>();
+            var configuracion = await settings.Get();
+            configuracion.VersionProductos = "19900101";
+            await settings.Update(configuracion);
+            _app.StopServer();
+            Task<bool> download;
+            var output = "";
+            try
+            {
+                download = Task.Run(() => sync.SyncGrupoProductos());
+                var clock = Stopwatch.StartNew();
+                while (!output.Contains("(a dialog waits for your answer)") && clock.Elapsed.TotalSeconds < 20)
+                    output += _app.Phone.Screen();
+            }
+            finally
+            {
+                _app.StartServer();
+            }
+            Assert.Contains("desea reintentar", output);
+            _app.Do("Si");
+            Assert.True(await download.WaitAsync(System.TimeSpan.FromSeconds(20)));
         }
     }
 }
