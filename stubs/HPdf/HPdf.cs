@@ -285,9 +285,17 @@ namespace HPdf
         /// </summary>
         public HPdfOutline CreateOutline(HPdfOutline parent, byte[] title, HPdfEncoder encoder)
         {
-            var zeroTerminated = new byte[title.Length + 1];
-            Array.Copy(title, zeroTerminated, title.Length);
-            return new HPdfOutline(Check(Native.HPDF_CreateOutline(_handle, parent?.Handle ?? IntPtr.Zero, zeroTerminated, encoder?.Handle ?? IntPtr.Zero)), this);
+            return new HPdfOutline(Check(Native.HPDF_CreateOutline(_handle, parent?.Handle ?? IntPtr.Zero, ZeroTerminated(title), encoder?.Handle ?? IntPtr.Zero)), this);
+        }
+
+        /// <summary>
+        /// libharu takes text as a C string: the bytes with a closing zero.
+        /// </summary>
+        internal static byte[] ZeroTerminated(byte[] text)
+        {
+            var zeroTerminated = new byte[text.Length + 1];
+            Array.Copy(text, zeroTerminated, text.Length);
+            return zeroTerminated;
         }
     }
 
@@ -330,9 +338,7 @@ namespace HPdf
         /// </summary>
         public void ShowText(byte[] text)
         {
-            var zeroTerminated = new byte[text.Length + 1];
-            Array.Copy(text, zeroTerminated, text.Length);
-            _doc.Check(Native.HPDF_Page_ShowText(Handle, zeroTerminated));
+            _doc.Check(Native.HPDF_Page_ShowText(Handle, HPdfDoc.ZeroTerminated(text)));
         }
 
         public void DrawImage(HPdfImage image, float x, float y, float width, float height)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Runtime.ExceptionServices;
 using Zalsatix.PDFFlow.Core.Events;
 using Zalsatix.PDFFlow.Events.Data;
 using Zalsatix.PDFFlow.Infrastructure.Layouting;
@@ -130,9 +129,8 @@ namespace Zalsatix.PDFFlow.Controllers
                     var top = context.WorkArea.Top;
                     context.WorkArea = new LayoutEnvelope(_flowArea.Left, top, _flowArea.Width, item is Paragraph ? float.MaxValue : bottom - top);
                     context.Fixed = context.IsCell = item is Paragraph;
-                    var result = GetLayouter(item).GetNextLayout(item, context);
-                    if (result.State == LayoutState.Exception)
-                        ExceptionDispatchInfo.Capture(result.Exception).Throw();
+                    var result = _layoutProvider.GetLayouterFor(item).GetNextLayout(item, context);
+                    result.ThrowIfFailed();
 
                     var unit = result.Snapshot.Unit;
                     if (!item.KeepWithNext)
@@ -166,7 +164,7 @@ namespace Zalsatix.PDFFlow.Controllers
         /// </summary>
         private void LayoutItem(IContentItem item)
         {
-            var layouter = GetLayouter(item);
+            var layouter = _layoutProvider.GetLayouterFor(item);
             var input = new Pipe<LayoutingContext>();
             var output = new Pipe<LayoutResult>();
             var context = CreateFlowContext(input, output);
@@ -178,8 +176,7 @@ namespace Zalsatix.PDFFlow.Controllers
                 while (true)
                 {
                     var result = output.Reader.Read();
-                    if (result.State == LayoutState.Exception)
-                        ExceptionDispatchInfo.Capture(result.Exception).Throw();
+                    result.ThrowIfFailed();
 
                     if (result.Snapshot.Unit != null)
                     {
@@ -208,12 +205,6 @@ namespace Zalsatix.PDFFlow.Controllers
                 // Ends the layouter's pipeline task.
                 input.Writer.Complete();
             }
-        }
-
-        private ILayouter GetLayouter(IContentItem item)
-        {
-            return _layoutProvider.GetLayouter(item.GetType())
-                ?? throw new InvalidOperationException($"No layouter is registered for {item.GetType().FullName}.");
         }
 
         private void Render(LayoutSnapshot snapshot)
@@ -351,9 +342,8 @@ namespace Zalsatix.PDFFlow.Controllers
 
                     foreach (var item in area.Content.Items.Where(x => x != null))
                     {
-                        var result = GetLayouter(item).GetNextLayout(item, context);
-                        if (result.State == LayoutState.Exception)
-                            ExceptionDispatchInfo.Capture(result.Exception).Throw();
+                        var result = _layoutProvider.GetLayouterFor(item).GetNextLayout(item, context);
+                        result.ThrowIfFailed();
                         if (result.Snapshot.Unit != null)
                             Render(result.Snapshot);
                     }

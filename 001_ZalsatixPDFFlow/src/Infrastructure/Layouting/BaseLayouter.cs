@@ -130,5 +130,15 @@ namespace Zalsatix.PDFFlow.Infrastructure.Layouting
 
             return layouter;
         }
+
+        /// <summary>
+        /// The layouter of the item's runtime type, with the same InvalidOperationException when
+        /// none is registered.
+        /// </summary>
+        internal static ILayouter GetLayouterFor(this ILayoutProvider provider, IContentItem item)
+        {
+            return provider.GetLayouter(item.GetType())
+                ?? throw new InvalidOperationException(ErrorMessages.FormatLayouterWrongType(item.GetType().Name));
+        }
     }
 }

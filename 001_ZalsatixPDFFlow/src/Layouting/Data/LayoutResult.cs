@@ -40,5 +40,14 @@ namespace Zalsatix.PDFFlow.Layouting.Data
             Exception = exception;
             State = LayoutState.Exception;
         }
+
+        /// <summary>
+        /// Rethrows the reported failure, with its own stack trace, when State is Exception.
+        /// </summary>
+        public void ThrowIfFailed()
+        {
+            if (State == LayoutState.Exception)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(Exception).Throw();
+        }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.ExceptionServices;
 using Zalsatix.PDFFlow.Infrastructure.Layouting;
 using Zalsatix.PDFFlow.Layouting.Data;
 using Zalsatix.PDFFlow.Models.Content;
@@ -285,10 +284,8 @@ namespace Zalsatix.PDFFlow.Layouting.Tables
             var cellUnit = new TableCellLayoutUnit { CellInfo = cell };
             foreach (var content in cell.Content ?? Enumerable.Empty<IContentItem>())
             {
-                var result = _layoutProvider.GetLayouter(content.GetType())?.GetNextLayout(content, cellContext)
-                    ?? throw new InvalidOperationException($"No layouter is registered for {content.GetType().FullName}.");
-                if (result.State == LayoutState.Exception)
-                    ExceptionDispatchInfo.Capture(result.Exception).Throw();
+                var result = _layoutProvider.GetLayouterFor(content).GetNextLayout(content, cellContext);
+                result.ThrowIfFailed();
                 if (result.Snapshot.Unit != null)
                 {
                     result.Snapshot.Unit.ContentItem ??= content;

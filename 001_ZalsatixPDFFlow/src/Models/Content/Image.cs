@@ -45,17 +45,27 @@ namespace Zalsatix.PDFFlow.Models.Content
         /// </summary>
         public override void Validate([CallerMemberName] string contextMessage = "")
         {
+            Validate(ImageFile, ImageContent, Width, Height, Border, contextMessage);
+        }
+
+        /// <summary>
+        /// The checks of a block image and of an inline one: bytes or an existing file, no
+        /// negative size, a valid border.
+        /// </summary>
+        internal static void Validate(ImageFile imageFile, ImageContent imageContent, float width, float height,
+            Border border, string contextMessage)
+        {
             string context = string.IsNullOrEmpty(contextMessage) ? "" : contextMessage + ": ";
-            if (ImageContent.Binary == null)
+            if (imageContent.Binary == null)
             {
-                if (ImageFile.Href == null)
+                if (imageFile.Href == null)
                     throw new System.ArgumentException(context + "The image has neither data nor a file.");
-                if (!File.Exists(ImageFile.Href.LocalPath))
-                    throw new FileNotFoundException(context + "The image file does not exist.", ImageFile.Href.LocalPath);
+                if (!File.Exists(imageFile.Href.LocalPath))
+                    throw new FileNotFoundException(context + "The image file does not exist.", imageFile.Href.LocalPath);
             }
-            Core.Utility.Precondition.NotNegative(Width, context + nameof(Width));
-            Core.Utility.Precondition.NotNegative(Height, context + nameof(Height));
-            Border.Validate(contextMessage);
+            Core.Utility.Precondition.NotNegative(width, context + nameof(Width));
+            Core.Utility.Precondition.NotNegative(height, context + nameof(Height));
+            border.Validate(contextMessage);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Runtime.CompilerServices;
 using Zalsatix.PDFFlow.Models.Enumerations;
 using Zalsatix.PDFFlow.Models.Shared;
@@ -38,17 +37,7 @@ namespace Zalsatix.PDFFlow.Models.Content
         /// </summary>
         public override void Validate([CallerMemberName] string contextMessage = "")
         {
-            string context = string.IsNullOrEmpty(contextMessage) ? "" : contextMessage + ": ";
-            if (ImageContent.Binary == null)
-            {
-                if (ImageFile.Href == null)
-                    throw new System.ArgumentException(context + "The image has neither data nor a file.");
-                if (!File.Exists(ImageFile.Href.LocalPath))
-                    throw new FileNotFoundException(context + "The image file does not exist.", ImageFile.Href.LocalPath);
-            }
-            Core.Utility.Precondition.NotNegative(Width, context + nameof(Width));
-            Core.Utility.Precondition.NotNegative(Height, context + nameof(Height));
-            Border.Validate(contextMessage);
+            Image.Validate(ImageFile, ImageContent, Width, Height, Border, contextMessage);
         }
     }
 }
