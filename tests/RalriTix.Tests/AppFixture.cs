@@ -1,8 +1,10 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Phone;
 using Xunit;
@@ -122,6 +124,37 @@ namespace RalriTix.Tests
         }
 
         bool _synced;
+
+        /// <summary>The numbers of the codes like "V07-3" or "3-ABCDE" a list shows.</summary>
+        public static int[] Codes(string screen, string pattern) =>
+            Regex.Matches(screen, pattern).Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+
+        /// <summary>
+        /// Opens a page of the menu at its root: a second tap on the menu item drops what was left
+        /// open above it.
+        /// </summary>
+        public string Open(string menu, params string[] steps) =>
+            Do(new[] { "go //PrincipalPage", "tap " + menu, "tap " + menu }.Concat(steps).ToArray());
+
+        public string Draft(params string[] steps) =>
+            Open("Pedido", new[] { "tap Cancelar pedido", "y" }.Concat(steps).ToArray());
+
+        /// <summary>Saves an order of one product for a client and gives back its code.</summary>
+        public string SaveOrder(string product, string quantity, string client)
+        {
+            Draft("go //PedidoPage/ProductsPage", "tap Agregar @ " + product, quantity, "back",
+                "tap Cliente", "tap Seleccionar @ " + client, "tap Guardar pedido");
+            return "V07-" + Codes(Do("go //PedidosListadoPage"), @"V07-(\d+)").Max();
+        }
+
+        public string Collection(params string[] steps) =>
+            Open("Cobro", new[] { "tap Cancelar cobro", "y" }.Concat(steps).ToArray());
+
+        public static string[] Line(string method, string client, string amount) => new[]
+        {
+            "tap Registrar pago", "pick Forma de pago = " + method, "tap Cliente", "tap Seleccionar @ " + client,
+            "type Monto = " + amount, "tap Guardar pago",
+        };
 
         public void Dispose()
         {

@@ -81,9 +81,9 @@ namespace RalriTix.Tests
         string OpenNewOrder()
         {
             _app.LoggedInAndSynced();
-            _app.Do("go //ProductsPage", "tap Agregar @ Jugo", "1", "go //PedidoPage", "tap Cliente", "tap Seleccionar @ Bodega",
-                "tap Guardar pedido", "go //PedidosListadoPage");
-            return Regex.Match(_app.Do("tap Ver"), @"Pedido: (V07-\d+)").Groups[1].Value;
+            var code = _app.SaveOrder("Jugo", "1", "Bodega");
+            _app.Do("tap Ver @ " + code);
+            return code;
         }
 
         static string OpenedFile(string output)

@@ -31,43 +31,12 @@ namespace RalriTix.Tests
         static bool Before(string screen, string first, string second) =>
             screen.LastIndexOf(first) < screen.LastIndexOf(second);
 
-        /// <summary>The numbers of the codes like "V07-3" or "3-ABCDE" a list shows.</summary>
-        static int[] Codes(string screen, string pattern) =>
-            Regex.Matches(screen, pattern).Select(m => int.Parse(m.Groups[1].Value)).ToArray();
-
-        /// <summary>
-        /// Opens a page of the menu at its root: a second tap on the menu item drops what was left
-        /// open above it.
-        /// </summary>
-        string Open(string menu, params string[] steps) =>
-            _app.Do(new[] { "go //PrincipalPage", "tap " + menu, "tap " + menu }.Concat(steps).ToArray());
-
-        string Draft(params string[] steps) =>
-            Open("Pedido", new[] { "tap Cancelar pedido", "y" }.Concat(steps).ToArray());
-
-        /// <summary>Saves an order of one product for a client and gives back its code.</summary>
-        string SaveOrder(string product, string quantity, string client)
-        {
-            Draft("go //PedidoPage/ProductsPage", "tap Agregar @ " + product, quantity, "back",
-                "tap Cliente", "tap Seleccionar @ " + client, "tap Guardar pedido");
-            return "V07-" + Codes(_app.Do("go //PedidosListadoPage"), @"V07-(\d+)").Max();
-        }
-
-        string Collection(params string[] steps) =>
-            Open("Cobro", new[] { "tap Cancelar cobro", "y" }.Concat(steps).ToArray());
-
-        static string[] Line(string method, string client, string amount) => new[]
-        {
-            "tap Registrar pago", "pick Forma de pago = " + method, "tap Cliente", "tap Seleccionar @ " + client,
-            "type Monto = " + amount, "tap Guardar pago",
-        };
-
         /// <summary>Saves a collection of one line and gives back its code.</summary>
         string SaveCollection(string method, string client, string amount)
         {
-            Collection(Line(method, client, amount).Append("tap Guardar cobro").ToArray());
+            _app.Collection(AppFixture.Line(method, client, amount).Append("tap Guardar cobro").ToArray());
             var list = _app.Do("go //CobrosListadoPage");
-            var n = Codes(list, @"item: (\d+)-\w+ \|").Max();
+            var n = AppFixture.Codes(list, @"item: (\d+)-\w+ \|").Max();
             return Regex.Match(list, "item: (" + n + @"-\w+) \|").Groups[1].Value;
         }
 
@@ -76,7 +45,7 @@ namespace RalriTix.Tests
         {
             var month = DateTime.Now.Month;
             var before = _app.Do("go //PedidoPage", "go //PrincipalPage");
-            var code = SaveOrder("Agua", "1", "Bodega");
+            var code = _app.SaveOrder("Agua", "1", "Bodega");
             var after = _app.Do("go //PrincipalPage");
             Assert.Equal(6, Number(after, "Productos"));
             Assert.True(Number(after, "Clientes") >= 3);
@@ -90,7 +59,7 @@ namespace RalriTix.Tests
         [Fact]
         public void Products_list_search_groups_sorts_and_images()
         {
-            var page = Open("Pedido", "go //PedidoPage/ProductsPage");
+            var page = _app.Open("Pedido", "go //PedidoPage/ProductsPage");
             Assert.Contains("Agua 500 ml", page);
             var viveres = _app.Do("tap Viveres");
             Assert.DoesNotContain("Agua 500 ml", viveres);
@@ -112,7 +81,7 @@ namespace RalriTix.Tests
         [Fact]
         public void Adding_a_product_asks_the_quantity_and_stores_the_draft_line()
         {
-            var asked = Draft("go //PedidoPage/ProductsPage", "tap Agregar @ Refresco");
+            var asked = _app.Draft("go //PedidoPage/ProductsPage", "tap Agregar @ Refresco");
             Assert.Contains("[prompt] Ingrese cantidad", asked);
             Assert.Contains("Se guardo el producto en el pedido", _app.Do("2"));
             Assert.Contains("Refresco cola 2 l | x 2 | 4.20", _app.Do("back"));
@@ -121,7 +90,7 @@ namespace RalriTix.Tests
         [Fact]
         public void The_current_order_removes_picks_the_client_calls_saves_and_cancels()
         {
-            var lines = Draft("go //PedidoPage/ProductsPage", "tap Agregar @ Agua", "3", "tap Agregar @ Jugo", "1", "back");
+            var lines = _app.Draft("go //PedidoPage/ProductsPage", "tap Agregar @ Agua", "3", "tap Agregar @ Jugo", "1", "back");
             Assert.Contains("Total: 3.30", lines);
             Assert.Contains("No se puede guardar sin productos o sin cliente", _app.Do("tap Guardar pedido"));
             _app.Do("tap Quitar @ Jugo");
@@ -130,16 +99,16 @@ namespace RalriTix.Tests
             Assert.Contains("Total: 1.50", removed);
             Assert.Contains("Cliente: Abastos El Centro", _app.Do("tap Cliente", "tap Seleccionar @ Abastos"));
             Assert.Contains("[dialer] calling 584120000502", _app.Do("tap Llamar"));
-            var codes = Codes(_app.Do("go //PedidosListadoPage"), @"V07-(\d+)");
-            Open("Pedido");
+            var codes = AppFixture.Codes(_app.Do("go //PedidosListadoPage"), @"V07-(\d+)");
+            _app.Open("Pedido");
             var saved = _app.Do("tap Guardar pedido");
             Assert.Contains("Se guardo correctamente", saved);
             Assert.Contains("Cliente: Sin Cliente", saved);
             var list = _app.Do("go //PedidosListadoPage");
-            Assert.Equal(codes.Length + 1, Codes(list, @"V07-(\d+)").Length);
-            Assert.True(Codes(list, @"V07-(\d+)").Max() > codes.DefaultIfEmpty(0).Max());
+            Assert.Equal(codes.Length + 1, AppFixture.Codes(list, @"V07-(\d+)").Length);
+            Assert.True(AppFixture.Codes(list, @"V07-(\d+)").Max() > codes.DefaultIfEmpty(0).Max());
 
-            var cancelled = Draft("go //PedidoPage/ProductsPage", "tap Agregar @ Agua", "1", "back", "tap Cancelar pedido", "y");
+            var cancelled = _app.Draft("go //PedidoPage/ProductsPage", "tap Agregar @ Agua", "1", "back", "tap Cancelar pedido", "y");
             Assert.Contains("Pedido actual limpiado", cancelled);
             Assert.Contains("Total: 0.00", cancelled);
         }
@@ -147,7 +116,7 @@ namespace RalriTix.Tests
         [Fact]
         public void Saved_orders_list_opens_and_deletes()
         {
-            var code = SaveOrder("Jugo", "4", "Bodega");
+            var code = _app.SaveOrder("Jugo", "4", "Bodega");
             var open = _app.Do("tap Ver @ " + code + " |");
             Assert.Contains("Pedido: " + code, open);
             Assert.Contains("Jugo de naranja 1 l | x 4 | 7.20", open);
@@ -169,7 +138,7 @@ namespace RalriTix.Tests
             Assert.Contains("[map] 10.5, -66.9", _app.Do("type Buscar cliente = ", "submit Buscar cliente", "tap Mapa @ Bodega"));
             _app.Do("tap Ubicar @ Abastos");
             Assert.Contains("[map] 10.25, -67.5", _app.Do("tap Mapa @ Abastos"));
-            Open("Pedido", "go //ClientesPage");
+            _app.Open("Pedido", "go //ClientesPage");
             Assert.Contains("entry \"Rif\": J-00000501-1", _app.Do("tap Editar @ Bodega"));
             _app.Do("go //ClientesPage", "tap Eliminar @ Mercado");
             Assert.DoesNotContain("Mercado Norte", _app.Do("y"));
@@ -181,7 +150,7 @@ namespace RalriTix.Tests
             Environment.SetEnvironmentVariable("PHONE_LATITUDE", "10.25");
             Environment.SetEnvironmentVariable("PHONE_LONGITUDE", "-67.5");
             var rif = "J-" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            Draft("go //ClientesPage", "tap Nuevo cliente");
+            _app.Draft("go //ClientesPage", "tap Nuevo cliente");
             Assert.Contains("[confirm] Rif existe", _app.Do("type Rif = J-00000502-2"));
             Assert.Contains("entry \"Rif\": \n", _app.Do("n").Replace("\r", ""));
             var form = _app.Do("type Rif = " + rif, "type Razon social = Kiosco " + rif, "pick Zona = Zona Este", "tap Obtener coordenadas");
@@ -195,7 +164,7 @@ namespace RalriTix.Tests
         [Fact]
         public void A_collection_line_is_saved_into_the_current_collection()
         {
-            var page = Collection(Line("Pago movil", "Bodega", "100"));
+            var page = _app.Collection(AppFixture.Line("Pago movil", "Bodega", "100"));
             Assert.Contains("Bodega La Esquina | Pago movil | 100.00", page);
             Assert.Contains("Bs 100.00", page);
         }
@@ -203,7 +172,7 @@ namespace RalriTix.Tests
         [Fact]
         public void A_collection_line_needs_an_amount_a_method_and_a_client()
         {
-            Collection("tap Registrar pago");
+            _app.Collection("tap Registrar pago");
             Assert.Contains("No se puede guardar con el monto en cero", _app.Do("tap Guardar pago"));
             Assert.Contains("sin forma de pago seleccionada", _app.Do("type Monto = 3", "tap Guardar pago"));
             Assert.Contains("sin seleccionar un cliente", _app.Do("pick Forma de pago = Efectivo dolares", "tap Guardar pago"));
@@ -213,18 +182,18 @@ namespace RalriTix.Tests
         [Fact]
         public void The_current_collection_totals_per_currency_saves_and_cancels()
         {
-            var page = Collection(Line("Efectivo dolares", "Bodega", "12.5").Concat(Line("Pago movil", "Abastos", "100")).ToArray());
+            var page = _app.Collection(AppFixture.Line("Efectivo dolares", "Bodega", "12.5").Concat(AppFixture.Line("Pago movil", "Abastos", "100")).ToArray());
             Assert.Contains("$ 12.50", page);
             Assert.Contains("Bs 100.00", page);
-            var before = Codes(_app.Do("go //CobrosListadoPage"), @"item: (\d+)-\w+ \|");
+            var before = AppFixture.Codes(_app.Do("go //CobrosListadoPage"), @"item: (\d+)-\w+ \|");
             var saved = _app.Do("go //CobroPage", "tap Guardar cobro");
             Assert.Contains("Se guardo correctamente", saved);
             Assert.Contains("(empty list)", saved);
-            var after = Codes(_app.Do("go //CobrosListadoPage"), @"item: (\d+)-\w+ \|");
+            var after = AppFixture.Codes(_app.Do("go //CobrosListadoPage"), @"item: (\d+)-\w+ \|");
             Assert.Equal(before.Length + 1, after.Length);
             Assert.True(after.Max() > before.DefaultIfEmpty(0).Max());
 
-            var cancelled = Collection(Line("Efectivo dolares", "Bodega", "1").Append("tap Cancelar cobro").Append("y").ToArray());
+            var cancelled = _app.Collection(AppFixture.Line("Efectivo dolares", "Bodega", "1").Append("tap Cancelar cobro").Append("y").ToArray());
             Assert.Contains("Cobro actual limpiado", cancelled);
             Assert.Contains("$ 0.00", cancelled);
         }
@@ -257,9 +226,9 @@ namespace RalriTix.Tests
         public void Sync_uploads_pending_clients_orders_and_collections()
         {
             // An edit of the order's client leaves the client pending, under its server id.
-            Draft("tap Cliente", "tap Seleccionar @ Abastos", "tap Cliente", "tap Editar @ Abastos",
+            _app.Draft("tap Cliente", "tap Seleccionar @ Abastos", "tap Cliente", "tap Editar @ Abastos",
                 "type Persona contacto = Luis", "tap Guardar cliente");
-            SaveOrder("Agua", "2", "Abastos");
+            _app.SaveOrder("Agua", "2", "Abastos");
             SaveCollection("Efectivo dolares", "Abastos", "5");
             var pending = _app.Do("go //PrincipalPage");
             Assert.True(Number(pending, "Clientes por sincronizar") > 0);
