@@ -8,7 +8,7 @@ namespace Zalsatix.PDFFlow.Tests
 {
     public class DocumentBuildTests : IDisposable
     {
-        private readonly string _folder = Directory.CreateTempSubdirectory("pdfflow-").FullName;
+        private readonly string _folder = Directory.CreateTempSubdirectory("Zalsatix.PDFFlow-").FullName;
 
         public void Dispose() => Directory.Delete(_folder, true);
 

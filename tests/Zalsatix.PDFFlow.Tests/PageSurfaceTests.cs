@@ -18,7 +18,7 @@ namespace Zalsatix.PDFFlow.Tests
     {
         private const string TrueTypeFile = "/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf";
 
-        private readonly string _folder = Directory.CreateTempSubdirectory("pdfflow-surface-").FullName;
+        private readonly string _folder = Directory.CreateTempSubdirectory("Zalsatix.PDFFlow-surface-").FullName;
 
         public void Dispose() => Directory.Delete(_folder, true);
 
@@ -190,6 +190,28 @@ namespace Zalsatix.PDFFlow.Tests
                 Assert.Contains("/Encoding /" + encoding, pdf);
             // The underline is the only line drawn.
             Assert.Single(Regex.Matches(PdfReader.ReadContent(_path), @" l\nS"));
+        }
+
+        [Fact]
+        public void ParagraphFont_ReachesTextWithoutAFontOfItsOwn_AndTheTextsOwnFontWins()
+        {
+            var document = DocumentBuilder.New();
+            var section = document.AddSection();
+            section.AddParagraph("Serif").SetFont(FontBuilder.New().With(FontNames.Times, 16))
+                .AddTextToParagraph(" Mono", FontBuilder.New().With(FontNames.Courier, 8));
+            section.AddParagraph().SetFont(FontBuilder.New().With(FontNamesJapanese.MS_Mincho, 12)).AddText("日本語");
+
+            var text = Build(document)[0];
+
+            Assert.Contains("日本語", text);
+            var pdf = RawPdf();
+            Assert.Contains("/BaseFont /Times-Roman\n", pdf);
+            Assert.Contains("/BaseFont /Courier\n", pdf);
+            Assert.DoesNotContain("/BaseFont /Helvetica", pdf);
+            var words = PdfReader.ReadWords(_path);
+            var serif = words.Single(w => w.Text == "Serif");
+            var mono = words.Single(w => w.Text == "Mono");
+            Assert.True(serif.Bottom - serif.Top > 1.5 * (mono.Bottom - mono.Top));
         }
 
         [Fact]

@@ -14,7 +14,7 @@ namespace Zalsatix.PDFFlow.Tests
 {
     public class TableAndImageTests : IDisposable
     {
-        private readonly string _folder = Directory.CreateTempSubdirectory("pdfflow-").FullName;
+        private readonly string _folder = Directory.CreateTempSubdirectory("Zalsatix.PDFFlow-").FullName;
 
         public void Dispose() => Directory.Delete(_folder, true);
 
@@ -45,7 +45,7 @@ namespace Zalsatix.PDFFlow.Tests
 
                 var table = section.AddTable()
                     .AddColumnPercentToTable("Code", 20)
-                    .AddColumnToTable("Description", 200)
+                    .AddColumnPercentToTable("Description", 50)
                     .AddColumnPercentToTable("Qty", 30)
                     .SetAltRowStyleBackColor(Color.Gray)
                     .OnRowAdded(r =>
@@ -71,9 +71,9 @@ namespace Zalsatix.PDFFlow.Tests
             Assert.Equal(20 + 0.6 * 572 * 0.25, words["Acme"].Left, 1.0);
             Assert.Equal(20 + 0.6 * 572 + 0.4 * 572 * 0.4, words["2026-12-13"].Left, 1.0);
             Assert.True(words["Phone"].Top > words["Name"].Bottom && words["Phone"].Top < words["C1"].Top);
-            // Percent columns are shares of the width, the absolute one keeps its 200 points.
+            // Percent columns are shares of the width.
             Assert.Equal(0.2 * 572, words["Item"].Left - words["C1"].Left, 1.0);
-            Assert.Equal(200, words["9"].Left - words["Item"].Left, 1.0);
+            Assert.Equal(0.5 * 572, words["9"].Left - words["Item"].Left, 1.0);
             // The spanning cell's three lines stretch the second of its rows, not the first.
             Assert.True(words["b2"].Top < words["L3"].Top && words["C1"].Top > words["L3"].Bottom);
             Assert.Equal(words["C1"].Left, words["Total"].Left, 1.0);
@@ -103,7 +103,7 @@ namespace Zalsatix.PDFFlow.Tests
                 table.AddRow().SetRowType(TableRowType.Footer).AddCellToRow("Total", 3);
                 section.AddParagraph("After the table");
 
-                // Four columns of 200 points: two pages of two, as many as fit, or narrowed to fit.
+                // Four columns of 200 points in a table of 800: two pages of two, as many as fit, or narrowed to fit.
                 Wide(section.AddTable().SetMultipageSpread(2, 2).SetPageBreak(), "S");
                 Wide(section.AddTable().SetAutomaticMultipageSpreadMode().SetPageBreak(), "A");
                 Wide(section.AddTable(), "F");
@@ -125,8 +125,9 @@ namespace Zalsatix.PDFFlow.Tests
 
         private static void Wide(TableBuilder table, string name)
         {
+            table.SetWidth(XUnit.FromPoint(800));
             for (var c = 0; c < 4; c++)
-                table.AddColumnToTable($"{name}{c}", 200);
+                table.AddColumnPercentToTable($"{name}{c}", 25);
             for (var r = 0; r < 2; r++)
                 table.AddRow().AddCellToRow($"{name}0-{r}").AddCellToRow($"{name}1-{r}").AddCellToRow($"{name}2-{r}").AddCellToRow($"{name}3-{r}");
         }

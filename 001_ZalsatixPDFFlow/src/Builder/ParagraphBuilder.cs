@@ -12,10 +12,10 @@ using Zalsatix.PDFFlow.Utils;
 namespace Zalsatix.PDFFlow.Builder
 {
     /// <summary>
-    /// Represents a PDFFlow paragraph builder: text runs, fields, URLs, inline images and tab
-    /// stops, with the paragraph's style.
+    /// Represents a Zalsatix.PDFFlow paragraph builder: text runs, fields, URLs, inline images
+    /// and tab stops, with the paragraph's style.
     /// </summary>
-    public sealed class ParagraphBuilder
+    public sealed class ParagraphBuilder : IFont
     {
         /// <summary>
         /// Values set on the paragraph itself; the style fills the rest when it is built.
@@ -222,6 +222,11 @@ namespace Zalsatix.PDFFlow.Builder
         }
 
         /// <summary>
+        /// The font set on the paragraph itself; it has no name until SetFont is called.
+        /// </summary>
+        FontBuilder IFont.Font => _formatting.Font;
+
+        /// <summary>
         /// Marks the paragraph as an outline entry: it becomes a bookmark of the PDF at the given
         /// nesting level (0 is the top level).
         /// </summary>
@@ -320,6 +325,10 @@ namespace Zalsatix.PDFFlow.Builder
                 formatting.ListLevelLeftIndent = list.ListLevelLeftIndent;
                 formatting.ListHierarchicNumeration = list.ListHierarchicNumeration;
             }
+            // The paragraph's own font reaches its text elements that have no font of their own.
+            if (((IFont)this).Font.HasValue())
+                foreach (FormattedTextElementBuilder text in Content.OfType<FormattedTextElementBuilder>())
+                    text.ApplyParagraphFont(this);
             List<ParagraphElement> elements = Content.Select(element => BuilderUtils.Build<ParagraphElement>(element)).ToList();
             var paragraph = new Paragraph(formatting, elements, Tabs.ToList());
             paragraph.Validate(nameof(Build));

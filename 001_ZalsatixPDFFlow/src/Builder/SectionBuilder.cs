@@ -11,8 +11,8 @@ using Zalsatix.PDFFlow.Utils;
 namespace Zalsatix.PDFFlow.Builder
 {
     /// <summary>
-    /// Represents a PDFFlow section builder: the page setup of a run of pages, its headers and
-    /// footers, and the items that flow over those pages.
+    /// Represents a Zalsatix.PDFFlow section builder: the page setup of a run of pages, its
+    /// headers and footers, and the items that flow over those pages.
     /// </summary>
     public sealed class SectionBuilder
     {

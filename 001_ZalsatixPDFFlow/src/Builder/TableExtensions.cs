@@ -23,15 +23,6 @@ namespace Zalsatix.PDFFlow.Builder
         }
 
         /// <summary>
-        /// Adds a column of the given width in points.
-        /// </summary>
-        public static TableBuilder AddColumnToTable(this TableBuilder table, string headerText, float width)
-        {
-            return table.AddColumn(out TableColumnBuilder _, new[] { headerText ?? string.Empty },
-                columnConfigure: column => column.SetWidth(XUnit.FromPoint(width)));
-        }
-
-        /// <summary>
         /// Adds a content row to the table.
         /// </summary>
         public static TableRowBuilder AddRow(this TableBuilder table)

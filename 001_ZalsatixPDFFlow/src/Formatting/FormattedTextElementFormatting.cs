@@ -66,13 +66,13 @@ namespace Zalsatix.PDFFlow.Formatting
             // flow back into this holder.
             get
             {
-                // Unset values are passed as their defaults (size 0, false, default Color and
-                // Stroke), so the builder cannot tell "not set" from an explicit default.
+                // Unset values are passed as their defaults (a new builder's size, false, default Color
+                // and Stroke), so the builder cannot tell "not set" from an explicit default.
                 return FontBuilder.New()
                     .SetName(FontName)
                     .SetPath(FontPath)
                     .SetEncodingName(FontEncodingName)
-                    .SetSize(FontSize.GetValueOrDefault())
+                    .SetSize(FontSize ?? FontBuilder.New().Size)
                     .SetItalic(FontItalic.GetValueOrDefault())
                     .SetOblique(FontOblique.GetValueOrDefault())
                     .SetBold(FontBold.GetValueOrDefault())

@@ -70,7 +70,7 @@ namespace Zalsatix.PDFFlow.Formatting
                     .SetName(FontName)
                     .SetPath(FontPath)
                     .SetEncodingName(FontEncodingName)
-                    .SetSize(FontSize.GetValueOrDefault())
+                    .SetSize(FontSize ?? FontBuilder.New().Size)
                     .SetItalic(FontItalic.GetValueOrDefault())
                     .SetOblique(FontOblique.GetValueOrDefault())
                     .SetBold(FontBold.GetValueOrDefault())
