@@ -70,7 +70,7 @@ namespace Acr.UserDialogs
     /// </summary>
     public static class UserDialogs
     {
-        public static IUserDialogs Instance { get; set; } = new ConsoleUserDialogs();
+        public static IUserDialogs Instance { get; } = new ConsoleUserDialogs();
     }
 
     /// <summary>

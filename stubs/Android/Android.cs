@@ -7,7 +7,6 @@ namespace Android.OS
 {
     public enum BuildVersionCodes
     {
-        Q = 29,
     }
 
     public static class Build

@@ -48,19 +48,14 @@ namespace HPdf
     }
 
     /// <summary>
-    /// A libharu error turned into a .NET exception; Error and Detail are libharu's codes.
+    /// A libharu error turned into a .NET exception; its message gives libharu's codes.
     /// </summary>
     public class HPdfException : Exception
     {
         public HPdfException(ulong error, ulong detail)
             : base($"libharu error 0x{error:X4} (detail {detail}).")
         {
-            Error = error;
-            Detail = detail;
         }
-
-        public ulong Error { get; }
-        public ulong Detail { get; }
     }
 
     internal static class Native

@@ -33,7 +33,7 @@ namespace Phone
         /// <summary>
         /// Longest wait for the app to settle after a command.
         /// </summary>
-        public TimeSpan SettleLimit { get; set; } = TimeSpan.FromSeconds(20);
+        public TimeSpan SettleLimit { get; } = TimeSpan.FromSeconds(20);
 
         /// <summary>
         /// Set once the user asked to quit.

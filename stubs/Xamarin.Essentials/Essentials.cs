@@ -266,8 +266,6 @@ namespace Xamarin.Essentials
 
     public class OpenFileRequest
     {
-        public string Title { get; set; }
-
         public ReadOnlyFile File { get; set; }
     }
 
