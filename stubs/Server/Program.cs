@@ -18,10 +18,8 @@ var datos = JsonNode.Parse(File.ReadAllText(Path.Combine(carpeta, "data.json")),
     new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }).AsObject();
 var imagenes = datos["GrupoProductos"].AsArray().SelectMany(g => g["Productos"].AsArray()).SelectMany(p => p["ImagenProductos"].AsArray()).Select(i => (string)i["UrlImagen"]).ToHashSet();
 
-// What PostSync received, kept in memory while the server runs, and the last server ids given.
-var clientesRecibidos = new List<JsonNode>();
-var pedidosRecibidos = new List<JsonNode>();
-var cobrosRecibidos = new List<JsonNode>();
+// The last server ids given; the clients PostSync receives join the data in memory while the
+// server runs.
 long ultimoIdCliente = datos["Clientes"].AsArray().Select(c => (long)c["Id"]).DefaultIfEmpty(0).Max();
 long ultimoIdPedido = 0;
 
@@ -70,7 +68,8 @@ app.MapGet("/api/SyncItems/GetItems3/{versionProductos}/{versionFormasPago}/{ver
 });
 
 // Upload of clients, orders and collections (multipart/form-data, one part named "values"):
-// each is kept and answered with its server id and Response 1.
+// each is answered with its server id and Response 1. A client received replaces the one with its
+// id, or joins the clients as a new one, and later downloads answer it.
 app.MapPost("/api/SyncItems/PostSync", async (HttpRequest request) =>
 {
     if (!request.HasFormContentType)
@@ -85,7 +84,7 @@ app.MapPost("/api/SyncItems/PostSync", async (HttpRequest request) =>
     var clientes = Lista(sync, "Clientes");
     var pedidos = Lista(sync, "Pedidos");
     var cobros = Lista(sync, "Cobros");
-    lock (clientesRecibidos)
+    lock (datos)
     {
         foreach (var item in clientes)
         {
@@ -98,20 +97,24 @@ app.MapPost("/api/SyncItems/PostSync", async (HttpRequest request) =>
             item["Cliente"]["Id"] = id;
             item["IdClienteServidor"] = id;
             item["Response"] = 1;
-            clientesRecibidos.Add(item.DeepClone());
+            var lista = datos["Clientes"].AsArray();
+            lista.Remove(lista.FirstOrDefault(c => (long)c["Id"] == id));
+            // Kept with the status that Response 1 gives it on the phone (3), not the phone's pending one.
+            var cliente = item["Cliente"].DeepClone();
+            cliente["IdClienteServidor"] = id;
+            cliente["Status"] = 3;
+            lista.Add(cliente);
         }
         foreach (var item in pedidos)
         {
             item["IdPedidoServidor"] = ++ultimoIdPedido;
             item["Response"] = 1;
-            pedidosRecibidos.Add(item.DeepClone());
         }
         foreach (var item in cobros)
         {
             // The app sends 0 here and looks the collection up by this Id in the answer.
             item["Id"] = item["Cobro"]["Id"].DeepClone();
             item["Response"] = 1;
-            cobrosRecibidos.Add(item.DeepClone());
         }
     }
     app.Logger.LogInformation("PostSync: {Clientes} clientes, {Pedidos} pedidos, {Cobros} cobros recibidos",

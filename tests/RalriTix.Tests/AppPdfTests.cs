@@ -41,7 +41,10 @@ namespace RalriTix.Tests
             var mail = Mailed(_app.Do("tap Email"));
             Assert.Contains("To: administracion@empresa.example; cobranza@empresa.example", mail.message);
             Assert.Contains(code + ".pdf", mail.attachments);
-            Assert.Contains("whatsapp://send/?phone=584120000001", _app.Do("tap Whatsapp"));
+            // Each of the message's six line breaks reaches the chat escaped once.
+            var link = _app.Do("tap Whatsapp");
+            Assert.Contains("whatsapp://send/?phone=584120000001", link);
+            Assert.Equal(6, Regex.Matches(link, "%0A").Count);
         }
 
         [Fact]
@@ -72,7 +75,9 @@ namespace RalriTix.Tests
             var mail = Mailed(_app.Do("tap Email"));
             Assert.Contains("administracion@empresa.example", mail.message);
             Assert.Contains($"cobro{id}V07.pdf", mail.attachments);
-            Assert.Contains("whatsapp://send/?phone=584120000001", _app.Do("tap Whatsapp"));
+            var link = _app.Do("tap Whatsapp");
+            Assert.Contains("whatsapp://send/?phone=584120000001", link);
+            Assert.Equal(8, Regex.Matches(link, "%0A").Count);
         }
 
         /// <summary>
@@ -93,9 +98,10 @@ namespace RalriTix.Tests
             return file;
         }
 
-        (string message, string[] attachments) Mailed(string output)
+        /// <summary>The message and attachments in the outbox folder the phone printed for the send.</summary>
+        static (string message, string[] attachments) Mailed(string output)
         {
-            var folder = Directory.GetDirectories(_app.Outbox).OrderBy(Directory.GetCreationTimeUtc).Last();
+            var folder = Regex.Match(output, @"\[email\] .* -> (.+)").Groups[1].Value.Trim();
             return (File.ReadAllText(Path.Combine(folder, "message.txt")),
                 Directory.GetFiles(folder, "*.pdf").Select(Path.GetFileName).ToArray());
         }

@@ -63,10 +63,11 @@ namespace RalriTix.Tests
             Assert.Contains("Agua 500 ml", page);
             var viveres = _app.Do("tap Viveres");
             Assert.DoesNotContain("Agua 500 ml", viveres);
-            Assert.True(Before(viveres, "Aceite 1 l", "Arroz 1 kg"));
-            Assert.True(Before(_app.Do("tap Descripcion asc"), "Arroz 1 kg", "Aceite 1 l"));
-            Assert.True(Before(_app.Do("tap Codigo desc"), "000201", "000203"));
-            Assert.True(Before(_app.Do("tap Codigo asc"), "000203", "000201"));
+            // Each sort lists in the order its name says; the first is "Descripcion desc".
+            Assert.True(Before(viveres, "Arroz 1 kg", "Aceite 1 l"));
+            Assert.True(Before(_app.Do("tap Descripcion asc"), "Aceite 1 l", "Arroz 1 kg"));
+            Assert.True(Before(_app.Do("tap Codigo desc"), "000203", "000201"));
+            Assert.True(Before(_app.Do("tap Codigo asc"), "000201", "000203"));
             // The images of the products shown are fetched once and kept beside the database.
             for (var i = 0; i < 50 && !File.Exists(Path.Combine(_app.Data, "p201.png")); i++)
                 System.Threading.Thread.Sleep(100);
@@ -162,14 +163,6 @@ namespace RalriTix.Tests
         }
 
         [Fact]
-        public void A_collection_line_is_saved_into_the_current_collection()
-        {
-            var page = _app.Collection(AppFixture.Line("Pago movil", "Bodega", "100"));
-            Assert.Contains("Bodega La Esquina | Pago movil | 100.00", page);
-            Assert.Contains("Bs 100.00", page);
-        }
-
-        [Fact]
         public void A_collection_line_needs_an_amount_a_method_and_a_client()
         {
             _app.Collection("tap Registrar pago");
@@ -183,6 +176,7 @@ namespace RalriTix.Tests
         public void The_current_collection_totals_per_currency_saves_and_cancels()
         {
             var page = _app.Collection(AppFixture.Line("Efectivo dolares", "Bodega", "12.5").Concat(AppFixture.Line("Pago movil", "Abastos", "100")).ToArray());
+            Assert.Contains("Abastos El Centro | Pago movil | 100.00", page);
             Assert.Contains("$ 12.50", page);
             Assert.Contains("Bs 100.00", page);
             var before = AppFixture.Codes(_app.Do("go //CobrosListadoPage"), @"item: (\d+)-\w+ \|");
@@ -228,6 +222,9 @@ namespace RalriTix.Tests
             // An edit of the order's client leaves the client pending, under its server id.
             _app.Draft("tap Cliente", "tap Seleccionar @ Abastos", "tap Cliente", "tap Editar @ Abastos",
                 "type Persona contacto = Luis", "tap Guardar cliente");
+            var rif = "J-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            _app.Draft("go //ClientesPage", "tap Nuevo cliente", "type Rif = " + rif, "type Razon social = Kiosco " + rif,
+                "pick Zona = Zona Este", "tap Guardar cliente");
             _app.SaveOrder("Agua", "2", "Abastos");
             SaveCollection("Efectivo dolares", "Abastos", "5");
             var pending = _app.Do("go //PrincipalPage");
@@ -239,7 +236,11 @@ namespace RalriTix.Tests
             Assert.Equal(0, Number(synced, "Clientes por sincronizar"));
             Assert.Equal(0, Number(synced, "Pedidos por sincronizar"));
             Assert.Equal(0, Number(synced, "Cobros por sincronizar"));
-            Assert.Single(Regex.Matches(_app.Do("go //ClientesPage"), "item: Abastos El Centro"));
+            var clients = _app.Do("go //ClientesPage");
+            Assert.Single(Regex.Matches(clients, "item: Abastos El Centro"));
+            // The server keeps what it received: the new client comes down once, the edit stays.
+            Assert.Single(Regex.Matches(clients, "item: Kiosco " + rif));
+            Assert.Contains("entry \"Persona contacto\": Luis", _app.Draft("tap Cliente", "tap Editar @ Abastos"));
         }
     }
 }

@@ -782,8 +782,8 @@ namespace RalriTix.ViewModels
 
 
         /// <summary>
-        /// "%0A" is a URL-encoded newline, because the text is passed on for the chat link. Totals
-        /// use plain ToString(), with no fixed decimal format.
+        /// Lines break with "\n"; the chat link escapes the whole text once. Totals use plain
+        /// ToString(), with no fixed decimal format.
         /// </summary>
         string ConvertirCobroAString(ICobro encabezado, ObservableCollection<ICobroDetalle> cobroDetalles)
         {
@@ -792,12 +792,12 @@ namespace RalriTix.ViewModels
 
                 descr.Append("Vendedor: ");
                 descr.Append(encabezado.NombreVendedor +" - ");
-                descr.Append(encabezado.CodigoVendedor + "%0A ");
+                descr.Append(encabezado.CodigoVendedor + "\n ");
                 descr.Append(" Fecha: ");
-                descr.Append(encabezado.FechaCierre.ToString("dd/MM/yyyy") + "%0A ");
+                descr.Append(encabezado.FechaCierre.ToString("dd/MM/yyyy") + "\n ");
                 descr.Append(" Nro Cobro: ");
-                descr.Append(encabezado.Id.ToString() + "-" + encabezado.CodigoVendedor + "%0A ");
-            descr.Append("Cobros: %0A ");
+                descr.Append(encabezado.Id.ToString() + "-" + encabezado.CodigoVendedor + "\n ");
+            descr.Append("Cobros: \n ");
 
             foreach (var it in cobroDetalles)
                 {
@@ -805,11 +805,11 @@ namespace RalriTix.ViewModels
                     descr.Append(" Fact: " + it.NroFactura);
                     descr.Append(" Fecha: " + it.FechaPago.ToString("dd/MM/yyyy"));
                     descr.Append(" " + it.DescripcionAdicional + ": " + it.ValorDescripcionAdicional);
-                    descr.Append(" Refer: " + it.Referencia + "%0A ");
+                    descr.Append(" Refer: " + it.Referencia + "\n ");
                 }
 
-            descr.Append("Total $: " + cobroDetalles.Where(x=> x.TipoMonedaFormaPago == 1).Sum(x=> x.Monto).ToString() + "%0A ");
-            descr.Append("Total Bs: " + cobroDetalles.Where(x => x.TipoMonedaFormaPago == 2).Sum(x => x.Monto).ToString() + "%0A ");
+            descr.Append("Total $: " + cobroDetalles.Where(x=> x.TipoMonedaFormaPago == 1).Sum(x=> x.Monto).ToString() + "\n ");
+            descr.Append("Total Bs: " + cobroDetalles.Where(x => x.TipoMonedaFormaPago == 2).Sum(x => x.Monto).ToString() + "\n ");
 
 
             return descr.ToString();

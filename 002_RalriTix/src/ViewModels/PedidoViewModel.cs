@@ -484,9 +484,8 @@ namespace RalriTix.ViewModels
             
             mensaje.Append("Vendedor: ");
             mensaje.Append(encabezado.NombreVendedor+" - ");
-            // "%0A" is the URL-encoded line break. The text is sent inside the chat link, so a
-            // plain newline would not survive.
-            mensaje.Append(encabezado.NroVendedor + "%0A ");
+            // Lines break with "\n"; the chat link escapes the whole text once.
+            mensaje.Append(encabezado.NroVendedor + "\n ");
 
 
             mensaje.Append("Cliente: ");
@@ -494,21 +493,21 @@ namespace RalriTix.ViewModels
             mensaje.Append(encabezado.RazonSocial + ", ");
             mensaje.Append(encabezado.Direccion + ", ");
             mensaje.Append(encabezado.Telefono + ", ");
-            mensaje.Append(encabezado.Email + ". %0A ");
+            mensaje.Append(encabezado.Email + ". \n ");
 
-            mensaje.Append("Productos: %0A ");
+            mensaje.Append("Productos: \n ");
 
             foreach (var item in productosPedidos)
             {
                 mensaje.Append("Cod: "+item.CodigoProducto.Trim());
                 mensaje.Append(" Cant: "+item.CantidadSolicitada.ToString());
-                mensaje.Append(" Total: "+item.PrecioTotalSolicitado.ToString()+"%0A ");
+                mensaje.Append(" Total: "+item.PrecioTotalSolicitado.ToString()+"\n ");
             }
 
             // Item count is the sum of quantities, while product count is the number of lines. For
             // example, lines with quantities 2 and 3 give Total Items 5 and Cant Prod 2.
-            mensaje.Append("Total Items: " + productosPedidos.Sum(x=>x.CantidadSolicitada).ToString()+"%0A ");
-            mensaje.Append("Cant Prod: " + productosPedidos.Count().ToString() + "%0A ");
+            mensaje.Append("Total Items: " + productosPedidos.Sum(x=>x.CantidadSolicitada).ToString()+"\n ");
+            mensaje.Append("Cant Prod: " + productosPedidos.Count().ToString() + "\n ");
             mensaje.Append("Total: " + productosPedidos.Sum(x => x.PrecioTotalSolicitado).ToString());
 
             return mensaje.ToString();

@@ -139,8 +139,8 @@ namespace RalriTix.ViewModels
         public ICommand SincronizarCommand => sincronizarCommand ?? (sincronizarCommand = new Command(async () => await Sincronizar()));
 
         /// <summary>
-        /// Uploads local clients, orders and payments, downloads the product catalogue, then writes
-        /// the server's per-record answers back to local storage.
+        /// Uploads local clients, orders and payments, writes the server's per-record answers back
+        /// to local storage, then downloads the product catalogue.
         /// </summary>
         private async Task Sincronizar()
         {
@@ -158,11 +158,9 @@ namespace RalriTix.ViewModels
                     if (isavailable)
                     {
                         UserDialogs.Instance.Toast("Subiendo informacion al servidor...");
-                        // The upload runs before the catalogue download; the server answers come
-                        // back in respuesta and are written back locally only after the download.
+                        // The server answers are written back before the download, so a client
+                        // the server has just given an id is found by it and not added again.
                         var respuesta = await _syncRepositories.SyncPost();
-                        UserDialogs.Instance.Toast("Descargando informacion del servidor...");
-                        sync = await _syncRepositories.SyncGrupoProductos();
 
                         foreach (var item in respuesta.Clientes)
                         {
@@ -228,6 +226,8 @@ namespace RalriTix.ViewModels
                                 await _cobroRepositories.Update(cobro);
                             }
                         }
+                        UserDialogs.Instance.Toast("Descargando informacion del servidor...");
+                        sync = await _syncRepositories.SyncGrupoProductos();
 
                         UserDialogs.Instance.Toast("Se finaliza la sincronizacion... ");
                         // Reloaded so the pending-upload counts reflect the records just marked.

@@ -188,13 +188,13 @@ namespace RalriTix.ViewModels
             switch (OrdenProductos)
             {
                 case 0:
-                    return listadoproductosbuscados.OrderBy(x => x.Descripcion);
-                case 1:
                     return listadoproductosbuscados.OrderByDescending(x => x.Descripcion);
+                case 1:
+                    return listadoproductosbuscados.OrderBy(x => x.Descripcion);
                 case 2:
-                    return listadoproductosbuscados.OrderBy(x => x.CodigoBarra);
-                case 3:
                     return listadoproductosbuscados.OrderByDescending(x => x.CodigoBarra);
+                case 3:
+                    return listadoproductosbuscados.OrderBy(x => x.CodigoBarra);
                 default:
                     break;                   
             }
