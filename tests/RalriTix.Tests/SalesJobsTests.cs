@@ -163,6 +163,13 @@ namespace RalriTix.Tests
         }
 
         [Fact]
+        public void An_edit_from_the_clients_page_with_no_order_in_progress_is_stored_on_the_client()
+        {
+            _app.Draft("go //ClientesPage", "tap Editar @ Bodega", "type Telefono = 584120000511", "tap Guardar cliente");
+            Assert.Contains("Bodega La Esquina | Rif: J-00000501-1 | Telefono: 584120000511", _app.Do("go //ClientesPage"));
+        }
+
+        [Fact]
         public void A_collection_line_needs_an_amount_a_method_and_a_client()
         {
             _app.Collection("tap Registrar pago");

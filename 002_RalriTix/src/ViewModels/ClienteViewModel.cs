@@ -70,7 +70,9 @@ namespace RalriTix.ViewModels
         {
             var _cliente = await _clienteRepositories.Get(id);
             var cliente = _cliente;
-            Zonas = await _clienteRepositories.GetZonas();
+            // The zone is chosen from the zones the constructor's load ends with, so that load
+            // cannot replace them afterwards and drop the picker's selection.
+            await cargarZonas;
             // ZonaSeleccionada stays null when no zone matches the customer's IdZona, and saving
             // then throws when it reads ZonaSeleccionada.Id.
             ZonaSeleccionada = Zonas.Where(x => x.Id == cliente.IdZona).FirstOrDefault();
@@ -197,8 +199,8 @@ namespace RalriTix.ViewModels
             // A command bound with a null parameter makes cadena.Split throw, and the empty catch
             // below swallows it.
             BuscarCommand = new Command<string>(async cadena => await ExecuteBuscarCommand(cadena));
-            // Not awaited; zones arrive after construction.
-            CargarZonas();
+            // Not awaited here; zones arrive after construction, and CargarCliente awaits them.
+            cargarZonas = CargarZonas();
         }
 
         async Task ExecuteBuscarCommand(string cadena)
@@ -229,6 +231,8 @@ namespace RalriTix.ViewModels
                 IsBusy = false;
             }
         }
+
+        Task cargarZonas;
 
         async Task CargarZonas()
         {
@@ -307,6 +311,9 @@ namespace RalriTix.ViewModels
                         Cliente.IdPedido = 1;
                         // Throws when no zone is selected, and the catch shows the message.
                         Cliente.IdZona = ZonaSeleccionada.Id;
+                        // Stores the customer, new or edited; Create then finds it and only inserts
+                        // the draft.
+                        await _tempPedidosRepositories.CrearOActualizarCliente(Cliente);
                         await _tempPedidosRepositories.Create(Cliente);
                     }
                     else
