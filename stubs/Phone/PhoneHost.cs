@@ -84,11 +84,13 @@ namespace Phone
 
         /// <summary>
         /// As the platform's Shell renderer does: the page of the Shell's current content is made
-        /// once that content is shown (Shell then sends it Appearing).
+        /// once that content is shown, which is when no page is pushed on its section (Shell then
+        /// sends it Appearing).
         /// </summary>
         private static void ShowShellContent()
         {
-            if (Xamarin.Forms.Application.Current?.MainPage is Shell shell && shell.CurrentItem?.CurrentItem?.CurrentItem is IShellContentController content)
+            if (Xamarin.Forms.Application.Current?.MainPage is Shell shell && shell.CurrentItem?.CurrentItem is ShellSection section
+                && section.Stack.Count == 1 && section.CurrentItem is IShellContentController content)
                 content.GetOrCreateContent();
         }
 

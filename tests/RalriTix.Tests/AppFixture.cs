@@ -97,6 +97,28 @@ namespace RalriTix.Tests
         }
 
         /// <summary>
+        /// Starts the phone program as a user does, as a new phone with a data folder of its own,
+        /// types the commands and quits; gives back all it printed.
+        /// </summary>
+        public string NewPhone(params string[] commands)
+        {
+            var data = Directory.CreateDirectory(Path.Combine(Data, "phone-" + Guid.NewGuid().ToString("N"))).FullName;
+            var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Phone.dll")}\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+            };
+            start.Environment["XDG_DATA_HOME"] = data;
+            start.Environment["HOME"] = data;
+            using var phone = Process.Start(start);
+            phone.StandardInput.Write(string.Join("\n", commands.Append("quit")) + "\n");
+            phone.StandardInput.Close();
+            var output = phone.StandardOutput.ReadToEnd();
+            phone.WaitForExit();
+            return output;
+        }
+
+        /// <summary>
         /// Logs in from wherever the app is, through the login page, as a user would.
         /// </summary>
         public string Login(string password = Password)

@@ -170,6 +170,14 @@ namespace RalriTix.Tests
         }
 
         [Fact]
+        public void On_a_new_phone_the_order_page_shows_the_client_saved_from_the_clients_page()
+        {
+            var output = _app.NewPhone($"type Email = {AppFixture.Email}", $"type Contraseña = {AppFixture.Password}", "tap Iniciar sesion",
+                "tap Sincronizar", "tap Clientes", "tap Editar @ Abastos", "tap Guardar cliente");
+            Assert.Contains("Cliente: Abastos El Centro", output.Substring(output.LastIndexOf("> tap Guardar cliente")));
+        }
+
+        [Fact]
         public void A_collection_line_needs_an_amount_a_method_and_a_client()
         {
             _app.Collection("tap Registrar pago");
