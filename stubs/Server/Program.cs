@@ -69,7 +69,8 @@ app.MapGet("/api/SyncItems/GetItems3/{versionProductos}/{versionFormasPago}/{ver
 
 // Upload of clients, orders and collections (multipart/form-data, one part named "values"):
 // each is answered with its server id and Response 1. A client received replaces the one with its
-// id, or joins the clients as a new one, and later downloads answer it.
+// id, or joins the clients as a new one, and later downloads answer it; a client with no RIF is
+// answered Response 0 and not kept.
 app.MapPost("/api/SyncItems/PostSync", async (HttpRequest request) =>
 {
     if (!request.HasFormContentType)
@@ -88,6 +89,11 @@ app.MapPost("/api/SyncItems/PostSync", async (HttpRequest request) =>
     {
         foreach (var item in clientes)
         {
+            if (string.IsNullOrEmpty((string)item["Cliente"]["Rif"]))
+            {
+                item["Response"] = 0;
+                continue;
+            }
             // A client the server already knows keeps its id; a new one gets the next id.
             var id = (long?)item["IdClienteServidor"] ?? 0;
             if (id == 0)

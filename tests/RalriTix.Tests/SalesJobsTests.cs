@@ -257,5 +257,22 @@ namespace RalriTix.Tests
             Assert.Single(Regex.Matches(clients, "item: Kiosco " + rif));
             Assert.Contains("entry \"Persona contacto\": Luis", _app.Draft("tap Cliente", "tap Editar @ Abastos"));
         }
+
+        [Fact]
+        public void A_client_saved_without_a_rif_does_not_stop_the_sync_and_stays_pending()
+        {
+            var name = "Puesto " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            _app.Draft("go //ClientesPage", "tap Nuevo cliente", "type Razon social = " + name, "pick Zona = Zona Centro",
+                "tap Guardar cliente");
+            _app.SaveOrder("Agua", "1", "Bodega");
+            var synced = _app.Do("go //PrincipalPage", "tap Sincronizar");
+            Assert.Contains("Se finaliza la sincronizacion", synced);
+            Assert.Equal(0, Number(synced, "Pedidos por sincronizar"));
+            Assert.Equal(1, Number(synced, "Clientes por sincronizar"));
+            // With its RIF typed in, the next sync takes it, and it is listed once.
+            _app.Draft("go //ClientesPage", "tap Editar @ " + name, "type Rif = J-" + name.Substring(7), "tap Guardar cliente");
+            Assert.Equal(0, Number(_app.Do("go //PrincipalPage", "tap Sincronizar"), "Clientes por sincronizar"));
+            Assert.Single(Regex.Matches(_app.Do("go //ClientesPage"), "item: " + name));
+        }
     }
 }
