@@ -69,8 +69,8 @@ app.MapGet("/api/SyncItems/GetItems3/{versionProductos}/{versionFormasPago}/{ver
 
 // Upload of clients, orders and collections (multipart/form-data, one part named "values"):
 // each is answered with its server id and Response 1. A client received replaces the one with its
-// id, or joins the clients as a new one, and later downloads answer it; a client with no RIF is
-// answered Response 0 and not kept.
+// id, or joins the clients as a new one, and the clients' version changes, so later downloads bring
+// it; a client with no RIF is answered Response 0 and not kept.
 app.MapPost("/api/SyncItems/PostSync", async (HttpRequest request) =>
 {
     if (!request.HasFormContentType)
@@ -110,6 +110,7 @@ app.MapPost("/api/SyncItems/PostSync", async (HttpRequest request) =>
             cliente["IdClienteServidor"] = id;
             cliente["Status"] = 3;
             lista.Add(cliente);
+            datos["VersionClientes"] = DateTime.Now.ToString("yyyyMMddHHmmssfff");
         }
         foreach (var item in pedidos)
         {

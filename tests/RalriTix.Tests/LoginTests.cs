@@ -36,6 +36,10 @@ namespace RalriTix.Tests
                 var right = _app.Do("type Contraseña = " + AppFixture.Password, "tap Iniciar sesion");
                 Assert.Contains("//PrincipalPage", right);
                 Assert.Contains("Ana Perez", _app.Do("flyout"));
+                // A phone where no one has logged in online has no credentials to match, not even blank ones.
+                var fresh = _app.NewPhone("network none", "tap Iniciar sesion");
+                Assert.Contains("Usuario o contraseña incorrectos", fresh);
+                Assert.DoesNotContain("//PrincipalPage", fresh);
             }
             finally
             {

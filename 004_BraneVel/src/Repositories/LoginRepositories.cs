@@ -88,7 +88,8 @@ namespace BraneVel.Repositories
                 
                 await _configuracionRepositories.Update(configuracion);
             }
-            if (configuracion.Email==Email && configuracion.Password==Password)
+            // With no stored email (no online login yet, or after Logout) nobody gets in.
+            if (!string.IsNullOrEmpty(configuracion.Email) && configuracion.Email==Email && configuracion.Password==Password)
             {
                 
                 Vendedor vendedor = new Vendedor()

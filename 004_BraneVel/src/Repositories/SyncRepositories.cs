@@ -195,6 +195,8 @@ namespace BraneVel.Repositories
                             await _databaseContext.SaveItemAsync<Cliente>(item, true);
                         }
                     }
+                    configuracion.VersionClientes = respuesta.VersionCliente;
+                    await _configuracionRepositories.Update(configuracion);
                     retorno = true;
                 }
 

@@ -16,7 +16,7 @@ namespace BraneVel.Services
             try
             {
                 HttpClientHandler httpClientHandler = new HttpClientHandler();
-                var _Client = new HttpClient(httpClientHandler);
+                using var _Client = new HttpClient(httpClientHandler);
                 var content = await _Client.GetStringAsync(url);
                 var post = JsonConvert.DeserializeObject<T>(content, new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore });
 
@@ -33,10 +33,11 @@ namespace BraneVel.Services
         public static async Task<HttpResponseMessage> Post(string url,J obj)
         {
             HttpClientHandler httpClientHandler = new HttpClientHandler();
-            MultipartFormDataContent content = new MultipartFormDataContent();
+            using MultipartFormDataContent content = new MultipartFormDataContent();
             var contenido = JsonConvert.SerializeObject(obj);
             content.Add(new StringContent(contenido, Encoding.UTF8), "values");
-            var _Client = new HttpClient(httpClientHandler);
+            // The answer is read into memory before the client and its handler are disposed.
+            using var _Client = new HttpClient(httpClientHandler);
             var response = await _Client.PostAsync(url, content);
             return response;
            
