@@ -18,10 +18,9 @@ namespace GaldaLio
         public DatabaseContext(SQLiteAsyncConnection _connection)
         {
             connection = _connection;
-            // The constructor returns before the tables exist, and any exception thrown here is
-            // lost inside the unobserved task. A caller that queries straight after construction
-            // can race this initialisation.
-            Task.Run(async () => await InicializarTablas());
+            // The constructor waits until the tables and the default settings row exist, so a caller
+            // can query straight after it, and a failure is thrown here.
+            Task.Run(async () => await InicializarTablas()).GetAwaiter().GetResult();
         }
 
         private async Task InicializarTablas()

@@ -2,6 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using BraneVel.Interfases;
+using CommonServiceLocator;
 using Xunit;
 
 namespace RalriTix.Tests
@@ -80,12 +83,24 @@ namespace RalriTix.Tests
         }
 
         [Fact]
-        public void Adding_a_product_asks_the_quantity_and_stores_the_draft_line()
+        public void With_no_catalogue_and_no_network_the_products_page_tries_the_sync_once()
+        {
+            var phone = _app.NewPhone("type Email = " + AppFixture.Email, "type Contraseña = " + AppFixture.Password,
+                "tap Iniciar sesion", "network none", "tap Productos");
+            Assert.Contains("Sin internet", phone);
+            Assert.Single(Regex.Matches(phone, "Se procedera a sincronizar los productos"));
+        }
+
+        [Fact]
+        public async Task Adding_a_product_asks_the_quantity_and_stores_the_draft_line()
         {
             var asked = _app.Draft("go //PedidoPage/ProductsPage", "tap Agregar @ Refresco");
             Assert.Contains("[prompt] Ingrese cantidad", asked);
             Assert.Contains("Se guardo el producto en el pedido", _app.Do("2"));
             Assert.Contains("Refresco cola 2 l | x 2 | 4.20", _app.Do("back"));
+            // The line keeps the product's tax type.
+            var lines = await ServiceLocator.Current.GetInstance<ITempPedidosDetalleRepositories>().Gets();
+            Assert.Equal(1, lines.Single(x => x.DescripcionProducto == "Refresco cola 2 l").TipoIva);
         }
 
         [Fact]
@@ -134,6 +149,11 @@ namespace RalriTix.Tests
             _app.Do("go //ClientesPage", "type Buscar cliente = norte");
             var found = _app.Do("submit Buscar cliente");
             Assert.Contains("Mercado Norte", found);
+            Assert.DoesNotContain("Bodega", found);
+            // A client matching two words is listed once, and a double space matches nobody more.
+            _app.Do("type Buscar cliente = mercado  norte");
+            found = _app.Do("submit Buscar cliente");
+            Assert.Single(Regex.Matches(found, "item: Mercado Norte"));
             Assert.DoesNotContain("Bodega", found);
             Assert.Contains("[dialer] calling 584120000503", _app.Do("tap Llamar @ Mercado"));
             Assert.Contains("[map] 10.5, -66.9", _app.Do("type Buscar cliente = ", "submit Buscar cliente", "tap Mapa @ Bodega"));

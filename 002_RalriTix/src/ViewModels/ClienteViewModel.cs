@@ -196,8 +196,6 @@ namespace RalriTix.ViewModels
             _clienteRepositories = clienteRepositories;
             _mapper = mapper;
             _syncRepositories = syncRepositories;
-            // A command bound with a null parameter makes cadena.Split throw, and the empty catch
-            // below swallows it.
             BuscarCommand = new Command<string>(async cadena => await ExecuteBuscarCommand(cadena));
             // Not awaited here; zones arrive after construction, and CargarCliente awaits them.
             cargarZonas = CargarZonas();
@@ -208,18 +206,17 @@ namespace RalriTix.ViewModels
             try
             {
                 ICollection<Cliente> clientesmemoria = await _clienteRepositories.Gets();
-                // Every word matches on its own, so a customer matching two words is added twice;
-                // a double space gives an empty word that matches every customer.
-                string[] cadenaseparada = cadena.Split(new char[] { ' ' });
+                // Every word matches on its own, and a customer is listed once however many words it
+                // matches; a blank search is one empty word, which lists every customer.
+                string[] cadenaseparada = (cadena ?? "").Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).DefaultIfEmpty("").ToArray();
                 List<Cliente> listadoclientesbuscados = new List<Cliente>();
                 foreach (var item in cadenaseparada)
                 {
-                    // Throws when any customer has a null RazonSocial or Rif, and the whole search
-                    // then ends with no new results.
-                    listadoclientesbuscados.AddRange(clientesmemoria.Where(x => x.RazonSocial.ToLower().Contains(item.ToLower()) || x.Rif.ToLower().Contains(item.ToLower())).ToList());
+                    // A customer without a name or RIF is matched on the field it has.
+                    listadoclientesbuscados.AddRange(clientesmemoria.Where(x => (x.RazonSocial ?? "").ToLower().Contains(item.ToLower()) || (x.Rif ?? "").ToLower().Contains(item.ToLower())).ToList());
                 }
 
-                Clientes = new ObservableCollection<Cliente>(listadoclientesbuscados);
+                Clientes = new ObservableCollection<Cliente>(listadoclientesbuscados.Distinct());
 
                 int cantidad = Clientes.Count;
             }
@@ -657,13 +654,11 @@ namespace RalriTix.ViewModels
         {
             get
             {
-                // Shares its backing field with ObtenerCoordenadasCommand, so whichever property
-                // is read first decides which command both return.
-                if (obtenerCoordenadasCommand == null)
+                if (obtenerCoordenadasPrincipalCommand == null)
                 {
                     // CanExecute hides capture for customers whose coordinates are already
                     // validated; a null parameter is allowed and then fails inside the try.
-                    obtenerCoordenadasCommand = new Command(async (e) => await ObtenerCoordenadasPrincipal(e),(e)=> {
+                    obtenerCoordenadasPrincipalCommand = new Command(async (e) => await ObtenerCoordenadasPrincipal(e),(e)=> {
                         Cliente cliente = e as Cliente;
                         if (e != null)
                             return cliente.CoordenadasValidadas?false:true;
@@ -671,9 +666,11 @@ namespace RalriTix.ViewModels
                             return true;
                     });
                 }
-                return obtenerCoordenadasCommand;
+                return obtenerCoordenadasPrincipalCommand;
             }
         }
+
+        Command obtenerCoordenadasPrincipalCommand;
 
         async Task ObtenerCoordenadasPrincipal(object cliente)
         {
@@ -694,7 +691,7 @@ namespace RalriTix.ViewModels
                     await LoadClientes();
                 }
                 else
-                    UserDialogs.Instance.ShowLoading("Cliente con las coordenadas validadas, no pueden ser nuevamente leidas");
+                    UserDialogs.Instance.Toast("Cliente con las coordenadas validadas, no pueden ser nuevamente leidas");
             }
             catch (Exception ex)
             {

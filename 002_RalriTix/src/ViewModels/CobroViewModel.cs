@@ -199,7 +199,7 @@ namespace RalriTix.ViewModels
             set
             {
                 selectedCobrosItems = value;
-                OnPropertyChanged("selectedCobrosItems");
+                OnPropertyChanged(nameof(SelectedCobrosItems));
 
             }
         }
@@ -433,9 +433,9 @@ namespace RalriTix.ViewModels
 
                 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                UserDialogs.Instance.Toast(ex.Message);
             }
             finally
             {
@@ -678,8 +678,7 @@ namespace RalriTix.ViewModels
         public ICommand DescargarSelectedPDFCommand => descargarSelectedPDFCommand ?? (descargarSelectedPDFCommand = new Command(async () => await DescargarPDF()));
         /// <summary>
         /// Both PDF commands run this method. When lines are selected, only those are printed, and
-        /// a timestamp suffix keeps the file apart from the full-collection PDF. "hh" is a 12-hour
-        /// clock, so two exports at the same clock time twelve hours apart get the same suffix.
+        /// a timestamp suffix keeps the file apart from the full-collection PDF.
         /// </summary>
         private async Task DescargarPDF()
         {
@@ -691,7 +690,7 @@ namespace RalriTix.ViewModels
                 if (ItemsCobroSelected != null && ItemsCobroSelected.Count>0)
                 {
                     DetallesaImprimir = new ObservableCollection<ICobroDetalle>(ItemsCobroSelected);
-                    nombreadicional.Append(DateTime.Now.ToString("ddMMyyhhmmss"));
+                    nombreadicional.Append(DateTime.Now.ToString("ddMMyyHHmmss"));
                 }
                 else
                     DetallesaImprimir = new ObservableCollection<ICobroDetalle>(CobroDetalles);
@@ -712,36 +711,42 @@ namespace RalriTix.ViewModels
         public ICommand EnviarEmailCommand => enviarEmailCommand ?? (enviarEmailCommand = new Command(async () => await EnviarEmail()));
         private async Task EnviarEmail()
         {
-            // The PDF is created before the email settings are checked, so a file is still written
-            // when no address is configured.
-            var ruta = DependencyService.Get<IAccessFile>().CreateCobroPdf(Encabezado, CobroDetalles,"", false);
+            try
+            {
+                // The PDF is created before the email settings are checked, so a file is still written
+                // when no address is configured.
+                var ruta = DependencyService.Get<IAccessFile>().CreateCobroPdf(Encabezado, CobroDetalles,"", false);
 
-            var c = await _context.GetItemsAsync<Configuracion>();
-            // First() throws when the Configuracion table is empty.
-            var config = c.First();
+                var c = await _context.GetItemsAsync<Configuracion>();
+                // First() throws when the Configuracion table is empty.
+                var config = c.First();
 
-            if (string.IsNullOrWhiteSpace(config.CorreosAdministrativos)) {
+                if (string.IsNullOrWhiteSpace(config.CorreosAdministrativos)) {
 
-                UserDialogs.Instance.Alert("No hay correos configurados, vaya al menu lateral y pulse en CERRAR SESION, y vuelva a ingresar su clave estando conectado a internet para descargar la configuracion de correos. ",
-                    "Error en correos", "Ok");
-                return;
+                    UserDialogs.Instance.Alert("No hay correos configurados, vaya al menu lateral y pulse en CERRAR SESION, y vuelva a ingresar su clave estando conectado a internet para descargar la configuracion de correos. ",
+                        "Error en correos", "Ok");
+                    return;
 
-            }
+                }
 
-            string[] emails = config.CorreosAdministrativos.Split(';');
+                string[] emails = config.CorreosAdministrativos.Split(';');
 
             
-        var message = new EmailMessage
+                var message = new EmailMessage
+                {
+                    Subject = $"Cobro Nro: {Encabezado.Id.ToString()}-{Encabezado.CodigoVendedor} Vendedor: {Encabezado.NombreVendedor}",
+                    Body = $"Cobro adjunto enviado por {Encabezado.NombreVendedor} generado el dia {Encabezado.FechaCierre.ToString()}, Por un monto de: $ {CobroDetalles.Where(x=> x.TipoMonedaFormaPago == 1).Sum(x=> x.Monto).ToString("#,0.00")} y Bs {CobroDetalles.Where(x => x.TipoMonedaFormaPago == 2).Sum(x => x.Monto).ToString("#,0.00")}",
+                    To = emails.ToList(),
+                };
+
+                message.Attachments.Add(new EmailAttachment(ruta));
+
+                await Email.ComposeAsync(message);
+            }
+            catch (Exception ex)
             {
-                Subject = $"Cobro Nro: {Encabezado.Id.ToString()}-{Encabezado.CodigoVendedor} Vendedor: {Encabezado.NombreVendedor}",
-                Body = $"Cobro adjunto enviado por {Encabezado.NombreVendedor} generado el dia {Encabezado.FechaCierre.ToString()}, Por un monto de: $ {CobroDetalles.Where(x=> x.TipoMonedaFormaPago == 1).Sum(x=> x.Monto).ToString("#,0.00")} y Bs {CobroDetalles.Where(x => x.TipoMonedaFormaPago == 2).Sum(x => x.Monto).ToString("#,0.00")}",
-                To = emails.ToList(),
-            };
-
-            message.Attachments.Add(new EmailAttachment(ruta));
-
-            await Email.ComposeAsync(message);
-
+                UserDialogs.Instance.Toast(ex.Message);
+            }
         }
 
         public ICommand CompartirPDFCommand => compartirPDFCommand ?? (compartirPDFCommand = new Command(async () => await CompartirPDF()));

@@ -205,7 +205,7 @@ namespace RalriTix.ViewModels
             get { return _vendor.VendedorStatic; }
             set
             {
-                _vendedor = value;
+                _vendor.VendedorStatic = value;
                 OnPropertyChanged("_Vendedor");
             }
         }
@@ -222,13 +222,13 @@ namespace RalriTix.ViewModels
 
             IsBusy = true;
             EsNuevoPedido = false;
-            var configuracion = await _configurationRepositories.Get();
-            // _Vendedor returns the shared StaticVendor object, so these writes update the vendor
-            // seen everywhere that instance is used, not just this screen.
-            _Vendedor.Nombre = configuracion.NombreVendedor;
-            _Vendedor.Codigo = configuracion.NroVendedor;
             try
             {
+                var configuracion = await _configurationRepositories.Get();
+                // _Vendedor returns the shared StaticVendor object, so these writes update the vendor
+                // seen everywhere that instance is used, not just this screen.
+                _Vendedor.Nombre = configuracion.NombreVendedor;
+                _Vendedor.Codigo = configuracion.NroVendedor;
                 if (id == 0)
                 {
                     EsNuevoPedido = true;
@@ -262,7 +262,9 @@ namespace RalriTix.ViewModels
 
             }
             catch (Exception ex)
-            { }
+            {
+                UserDialogs.Instance.Toast(ex.Message);
+            }
             finally
             {
                 IsBusy = false;
@@ -341,7 +343,7 @@ namespace RalriTix.ViewModels
         {
             // Saving needs at least one item and a chosen customer. A header with IdCliente 0
             // counts as having no customer.
-            if (productosPedidos.Count == 0 || Encabezado.IdCliente == 0)
+            if (productosPedidos == null || productosPedidos.Count == 0 || Encabezado.IdCliente == 0)
             {
                 await Acr.UserDialogs.UserDialogs.Instance.AlertAsync("No se puede guardar sin productos o sin cliente");
             }
@@ -558,7 +560,7 @@ namespace RalriTix.ViewModels
             }
             catch (Exception ex)
             { 
-                throw;
+                UserDialogs.Instance.Toast(ex.Message);
             }
                 
         }

@@ -148,21 +148,21 @@ namespace RalriTix.ViewModels
 
         /// <summary>
         /// Each space-separated word is matched on its own against description or barcode, ignoring
-        /// case. A product matching two words is added twice, and an empty word from doubled spaces
-        /// matches every product.
+        /// case. A product is listed once however many words it matches; a blank search is one
+        /// empty word, which lists every product.
         /// </summary>
         async Task ExecuteBuscarCommand(string cadena)
         {
             try
             {
                 var productos = await _productoRepositories.ObtenerProductosMemoria();
-                string[] cadenaseparada = cadena.Split(' ');
+                string[] cadenaseparada = (cadena ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries).DefaultIfEmpty("").ToArray();
                 List<Producto> listadoproductosbuscados = new List<Producto>();
                 foreach (string item in cadenaseparada)
                 {
                     listadoproductosbuscados.AddRange(productos.Where(x => x.Descripcion.ToLower().Contains(item.ToLower()) || x.CodigoBarra.ToLower().Contains(item.ToLower())).ToList());
                 }
-                Products = new ObservableCollection<Producto>(OrdernarProductos(listadoproductosbuscados));;
+                Products = new ObservableCollection<Producto>(OrdernarProductos(listadoproductosbuscados.Distinct().ToList()));;
                 NombreGrupo = "Resultado de busqueda";
                 var cantidad = Products.Count;
                 // Cleared before the image pass so the list can be used while images are still
@@ -219,7 +219,7 @@ namespace RalriTix.ViewModels
         /// <summary>
         /// Shows the products of the given group, or of the first group when none is given. With no
         /// cached groups it first syncs the catalogue, and that sync loads the products again
-        /// itself.
+        /// itself when it brings something.
         /// </summary>
         async Task ObtenerProductos(GrupoProducto grupo = null)
         {
@@ -372,9 +372,10 @@ namespace RalriTix.ViewModels
                 {
                     UserDialogs.Instance.Toast("Sin internet, sincronizacion detenida, verfique su conexion e intente nuevamente... ");
                 }
-                // The product list reloads even when the download was skipped for lack of network,
-                // showing whatever is cached.
-                await ObtenerProductos();
+                // The product list reloads only when the download brought something, so a load with
+                // no groups and nothing downloaded does not start another sync.
+                if (sync)
+                    await ObtenerProductos();
 
             }
             catch (Exception)

@@ -106,8 +106,8 @@ namespace GaldaLio.Models
                     IdEmpresa = this.IdEmpresa,
                     PrecioTotalSolicitado = this.Precio1 * cantidad,
                     PrecioUnitario = this.Precio1,
-                    TipoIva = 0,
-                    ValorIva = 0,
+                    TipoIva = this.TipoIva,
+                    ValorIva = this.ValorIva,
                     Presentacion = "1x" + this.CantidadXEmpaque.ToString() + this.SimboloUnidad
                 }, true);
 
