@@ -87,6 +87,31 @@ namespace Zalsatix.PDFFlow.Tests
         }
 
         [Fact]
+        public void Build_BorderAndFooterFontCallbacksOnAFreshTable_AndACellsOverflowAction_AreDrawn()
+        {
+            var path = Path.Combine(_folder, "callbacks.pdf");
+            var document = DocumentBuilder.New();
+            document.AddSection(section =>
+            {
+                var table = section.AddTable()
+                    .AddColumnPercentToTable("", 30)
+                    .AddColumnPercentToTable("", 70)
+                    .SetBorder(b => b.SetColor(Color.Blue).SetWidth(3))
+                    .SetFooterRowStyleFont(f => f.SetSize(20));
+                table.AddRow().AddCell("ABCDEFGHIJKLMNOPQRSTUVWXYZABCDEFGHIJ").SetOverflowAction(TextOverflowAction.Ellipsis).ToRow()
+                    .AddCellToRow("Item");
+                table.AddRow().SetRowType(TableRowType.Footer).AddCellToRow("Total", 2);
+            });
+
+            document.Build(path);
+
+            var words = PdfReader.ReadWords(path).ToDictionary(w => w.Text);
+            Assert.Matches(@"^ABCDEFG\w*\.\.\.$", words.Keys.Single(k => k.StartsWith("ABC")));
+            Assert.InRange(words["Total"].Bottom - words["Total"].Top, 18, 22);
+            Assert.Matches(@"0 0 1 RG\s+3 w", PdfReader.ReadContent(path));
+        }
+
+        [Fact]
         public void Build_LongAndWideTables_GoOnOverPagesWithHeadersFootersAndSpreads()
         {
             var path = Path.Combine(_folder, "long.pdf");
@@ -139,7 +164,9 @@ namespace Zalsatix.PDFFlow.Tests
             var document = DocumentBuilder.New();
             document.AddSection(section =>
             {
+                // A second SetDataSource replaces the rows of the first.
                 var table = section.AddTable()
+                    .SetDataSource(new[] { new Fruit("Fig", 9) })
                     .SetDataSource(new[] { new Fruit("Apple", 1.5), new Fruit("Pear", 2.25) })
                     .AddDataSource(new[] { new Fruit("Plum", 3) });
                 // Appended items must share at least one property with the bound columns.

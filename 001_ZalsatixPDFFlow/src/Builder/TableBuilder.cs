@@ -227,8 +227,11 @@ namespace Zalsatix.PDFFlow.Builder
 
         private TableBuilder(TableCellBuilder tableCell) : this() => _builderContainer = tableCell;
 
-        private TableBuilder(Table table, RepeatingAreaBuilder areaBuilder) : this(table) =>
-                _areaBuilder = BuilderUtils.AddItemToRepeatingArea(areaBuilder, this);
+        private TableBuilder(Table table, RepeatingAreaBuilder areaBuilder) : this(table)
+        {
+            _areaBuilder = BuilderUtils.AddItemToRepeatingArea(areaBuilder, this);
+            _builderContainer = _areaBuilder;
+        }
 
         private TableBuilder(Table table, SectionBuilder sectionBuilder) : this(table)
         {
@@ -966,15 +969,11 @@ namespace Zalsatix.PDFFlow.Builder
             return this;
         }
 
-        /// <summary>
-        /// Unlike the other font overloads, this one starts from the footer formatting font, not
-        /// from the footer style builder's font.
-        /// </summary>
         public TableBuilder SetFooterRowStyleFont(Action<FontBuilder> configure)
         {
             InitFooterRowStyle();
 
-            FontBuilder font = _tableFooterRowFormatting.GetFont();
+            FontBuilder font = FontBuilder.FromFont(_tableFooterRowStyleBuilder.GetFont());
             configure(font);
 
             _tableFooterRowStyleBuilder.SetFont(font);
@@ -1178,10 +1177,6 @@ namespace Zalsatix.PDFFlow.Builder
             return this;
         }
 
-        /// <summary>
-        /// Minimum height set here can be replaced in Build, because ApplyStyleToFormatting always
-        /// overwrites MinHeight.
-        /// </summary>
         public TableBuilder SetAltRowStyleMinHeight(XUnit minHeight)
         {
             _tableAltRowFormatting.MinHeight = minHeight;
@@ -1243,7 +1238,7 @@ namespace Zalsatix.PDFFlow.Builder
             if (!string.IsNullOrEmpty(boundedProperty))
                 col.SetBinding(new TableColumnBinding
                 {
-                        HeaderText = headerText?.ToString(),
+                        HeaderText = headerText == null ? null : string.Join("", headerText),
                         BoundedProperty = boundedProperty
                 });
 
@@ -1350,6 +1345,7 @@ namespace Zalsatix.PDFFlow.Builder
             if (!append)
             {
                 Rows.Clear();
+                RowsBuilder.Clear();
 
                 while (ColumnsBuilder.Count > colCount)
                     ColumnsBuilder.RemoveAt(colCount);
@@ -1603,7 +1599,7 @@ namespace Zalsatix.PDFFlow.Builder
 
             BorderBuilder bb = BorderBuilder.New();
 
-            NewStyle s = _tableContentRowStyleBuilder.Build();
+            NewStyle s = (_tableContentRowStyleBuilder ?? StyleSheet.DefaultContentRowStyleBuilder(_tableStyleBuilder)).Build();
             bb.SetBorders(s.BorderLeft, s.BorderTop, s.BorderRight, s.BorderBottom);
             borderConfigure?.Invoke(bb);
             Border border = bb.Build(true);
@@ -1984,7 +1980,7 @@ namespace Zalsatix.PDFFlow.Builder
 
         /// <summary>
         /// Copies style values into fields of the formatting that are still unset, so explicit
-        /// settings win. MinHeight is the exception and is always overwritten by the style.
+        /// settings win.
         /// </summary>
         internal static void ApplyStyleToFormatting(NewStyle style, TableCellFormatting formatting)
         {
@@ -2058,7 +2054,8 @@ namespace Zalsatix.PDFFlow.Builder
             if (!formatting.FontUnderlineColor.HasValue)
                 formatting.FontUnderlineColor = style.FontUnderlineColor;
 
-            formatting.MinHeight = style.TableCellMinHeight;
+            if (!formatting.MinHeight.HasValue)
+                formatting.MinHeight = style.TableCellMinHeight;
         }
 
         internal void ApplyAltRowStyle(NewStyle style) => ApplyStyleToFormatting(style, _tableAltRowFormatting);

@@ -550,7 +550,8 @@ namespace Zalsatix.PDFFlow.Builder
         /// <returns>The update TableCellBuilder instance</returns>
         public TableCellBuilder SetOverflowAction(TextOverflowAction overflowAction)
         {
-            Style.TextOverflowAction = overflowAction;
+            InitStyle();
+            StyleBuilder.SetParagraphTextOverflowAction(overflowAction);
             return this;
         }
 

@@ -91,6 +91,7 @@ namespace Zalsatix.PDFFlow.Models.Content
             FooterRows = footerRows;
             ShowHeaders = showHeaders;
             RepeatHeaders = repeatHeaders;
+            this.PartialTableBorders = PartialTableBorders;
 
             // Border widths are computed lazily from the rows on first use, so rows must be
             // complete before Width or any border width is read; later changes to Rows are not
@@ -172,8 +173,7 @@ namespace Zalsatix.PDFFlow.Models.Content
 
         /// <summary>
         /// These defaults only hold for a constructor that does not assign them; the constructor
-        /// shown always sets ShowHeaders, and PartialTableBorders stays true because the
-        /// constructor parameter of that name is never stored.
+        /// shown always sets ShowHeaders and PartialTableBorders.
         /// </summary>
         public bool ShowHeaders { get; } = true;
 
