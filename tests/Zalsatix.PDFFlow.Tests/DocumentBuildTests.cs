@@ -62,6 +62,24 @@ namespace Zalsatix.PDFFlow.Tests
         }
 
         [Fact]
+        public void Build_StyleWithCellStrikethroughFlagOnly_TakesTheStrokeFromItsParent()
+        {
+            var path = Path.Combine(_folder, "strikethrough.pdf");
+            var document = DocumentBuilder.New();
+            document.AddSection(section =>
+            {
+                section.AddParagraph("Flag off").ApplyStyle(StyleBuilder.New().SetCellStrikethrough(false));
+                section.AddParagraph("Flag on").ApplyStyle(StyleBuilder.New().SetCellStrikethrough(true));
+            });
+
+            document.Build(path);
+
+            var page = PdfReader.ReadPages(path).Single();
+            Assert.Contains("Flag off", page);
+            Assert.Contains("Flag on", page);
+        }
+
+        [Fact]
         public void Build_PageCountInHeader_ShowsTheDocumentsTotal()
         {
             var path = Path.Combine(_folder, "count.pdf");

@@ -224,8 +224,9 @@ namespace Zalsatix.PDFFlow.Builder
                 throw new InvalidOperationException("No Sections found in the Document");
 
             // A controller is resolved for each build from the scope, replacing any controller set
-            // before.
-            _controller = Scope.ServiceProvider.GetService<DocumentController>();
+            // before. The scope and its services are disposed when the build ends.
+            using var scope = Scope;
+            _controller = scope.ServiceProvider.GetService<DocumentController>();
             var document = new Models.Document.Document(Sections);
             _controller.Process(document);
             _controller.SaveToFile(fileName);
@@ -246,7 +247,8 @@ namespace Zalsatix.PDFFlow.Builder
             if (Sections.Count == 0)
                 throw new InvalidOperationException();
 
-            _controller = Scope.ServiceProvider.GetService<DocumentController>();
+            using var scope = Scope;
+            _controller = scope.ServiceProvider.GetService<DocumentController>();
             var document = new Models.Document.Document(Sections);
             _controller.Process(document);
             _controller.SaveToStream(outputStream);

@@ -272,9 +272,9 @@ namespace Zalsatix.PDFFlow.Builder
 
         internal RepeatingAreaBuilder CloneArea()
         {
-            // The clone goes through SetPosition, so the same positive-size check applies to the
-            // copied position. It keeps the same section.
-            var newArea = new RepeatingAreaBuilder(IsAutomaticallyPositioned, AreaType, SectionBuilder).SetPosition(Position);
+            // The position is copied as it is, so an automatically positioned area with no
+            // position set clones too. It keeps the same section.
+            var newArea = new RepeatingAreaBuilder(IsAutomaticallyPositioned, AreaType, SectionBuilder) { Position = Position };
 
             newArea.StyleSet.ImageStyle = StyleSet.ImageStyle;
             newArea.StyleSet.LineStyle = StyleSet.LineStyle;

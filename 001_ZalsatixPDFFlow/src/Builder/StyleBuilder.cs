@@ -1368,10 +1368,15 @@ namespace Zalsatix.PDFFlow.Builder
 			#region Table cell style
 			// The cell strikethrough flag, stroke and colour are taken from the parent as one
 			// group, and only when the flag is unset. A stroke or colour set here without the flag
-			// is replaced by the parent's.
+			// is replaced by the parent's. A flag set alone takes the parent's stroke and colour.
 			if (!this.IsCellStrikethrough.HasValue)
 			{
 				this.IsCellStrikethrough = this.ParentStyle.IsTableCellStrikethrough;
+				this.CellStrikethrough = this.ParentStyle.CellStrikethrough;
+				this.CellStrikethroughColor = this.ParentStyle.CellStrikethroughColor;
+			}
+			else if (!this.CellStrikethrough.HasValue)
+			{
 				this.CellStrikethrough = this.ParentStyle.CellStrikethrough;
 				this.CellStrikethroughColor = this.ParentStyle.CellStrikethroughColor;
 			}

@@ -85,9 +85,12 @@ namespace Zalsatix.PDFFlow.Core
 
         public void Close()
         {
-            // Frees the native document. The next InnerDoc access creates a fresh, empty one.
+            // Frees the native document. The next InnerDoc access creates a fresh, empty one, so
+            // images loaded into the freed one and its page count are dropped too.
             InnerDoc.FreeDocAll();
             _innerDoc = null;
+            cacheForLoadedImages.Clear();
+            CurrentPage = 0;
         }
 
         public Graphics CreateGraphics(uint page)
@@ -141,7 +144,7 @@ namespace Zalsatix.PDFFlow.Core
             {
                 if (disposing)
                 {
-                    InnerDoc?.FreeDocAll();
+                    _innerDoc?.FreeDocAll();
                 }
                 _disposed = true;
             }

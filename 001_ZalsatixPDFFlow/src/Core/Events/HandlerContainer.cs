@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading.Tasks;
 
 namespace Zalsatix.PDFFlow.Core.Events
 {
@@ -44,15 +43,10 @@ namespace Zalsatix.PDFFlow.Core.Events
 
 		public void UnregisterHandler<TEvent>(string key) where TEvent : class
 		{
-			// Removal runs on a thread-pool task, so a handler may still be returned by GetAll
-			// briefly after this call returns.
-			Task.Run(() =>
+			lock (_lock)
 			{
-				lock (_lock)
-				{
-					_subscribers.Remove(new KeyValuePair<string, Type>(key, typeof(TEvent)));
-				}
-			});
+				_subscribers.Remove(new KeyValuePair<string, Type>(key, typeof(TEvent)));
+			}
 		}
 
 		public IEnumerable<IEventHandler<T>> GetAll<T>() where T : class
