@@ -85,6 +85,28 @@ namespace Zalsatix.PDFFlow.Tests
         }
 
         [Fact]
+        public void PageNumberBehindATab_IsEmptyOnThePagesWithinItsOffset()
+        {
+            var document = DocumentBuilder.New();
+            var section = document.AddSection();
+            var footer = section.AddFooterToBothPages(60);
+            foreach (var type in new[] { TabulationType.Left, TabulationType.Center, TabulationType.Right })
+                footer.AddParagraph().AddTabulation(200, type).AddTextToParagraph(type + " page", null, true).AddPageNumberToParagraph("#", 1);
+            for (var i = 0; i < 80; i++)
+                section.AddParagraph($"Line {i}");
+
+            var pages = Build(document);
+
+            Assert.Equal(2, pages.Length);
+            Assert.DoesNotContain("#", pages[0]);
+            foreach (var type in new[] { "Left", "Center", "Right" })
+            {
+                Assert.Contains(type + " page", pages[0]);
+                Assert.Matches(type + @" page +#2\n", pages[1]);
+            }
+        }
+
+        [Fact]
         public void OutlineParagraphs_BecomeBookmarks_ListedWithLinksByAddOutline()
         {
             var document = DocumentBuilder.New();
@@ -215,6 +237,20 @@ namespace Zalsatix.PDFFlow.Tests
         }
 
         [Fact]
+        public void AWordThatDoesNotFitAfterTextOnTheLine_MovesWholeToTheNextLine()
+        {
+            var document = DocumentBuilder.New();
+            var courier = FontBuilder.New().With(FontNames.Courier, 10);
+            // 91 of the 95 characters a Courier 10 line holds leave no room for "Longword".
+            document.AddSection().AddParagraph().AddTextToParagraph(new string('a', 90) + " ", courier)
+                .AddTextToParagraph("Longword tail", courier);
+
+            var lines = Build(document)[0].Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+
+            Assert.Equal(new[] { new string('a', 90), "Longword tail" }, lines);
+        }
+
+        [Fact]
         public void TabsAlignmentSpacingAndIndent_PlaceTheWords()
         {
             var document = DocumentBuilder.New();
@@ -315,6 +351,15 @@ namespace Zalsatix.PDFFlow.Tests
             document.AddSection().AddParagraph().AddTabulation(100).AddTextToParagraph("a", null, true)
                 .ApplyStyle(StyleBuilder.New().SetHorizontalAlignment(HorizontalAlignment.Center));
             Assert.Throws<ArgumentException>(() => Build(document));
+        }
+
+        [Fact]
+        public void UnsetSizes_HashAlike_AsTheyAreEqual()
+        {
+            var sizes = new System.Collections.Generic.HashSet<XUnit> { XUnit.Null, new XUnit(float.NaN, MeasurementUnit.Inch), XUnit.Zero };
+
+            Assert.Equal(2, sizes.Count);
+            Assert.Contains(XUnit.Null, sizes);
         }
     }
 }

@@ -511,7 +511,7 @@ namespace Zalsatix.PDFFlow.Layouting
                                 // not advanced.
                                 continue;
                             case TextOverflowAction.Truncate:
-                                if (currentBlock.WorkArea.Width > 0 && indexOffset > 0)
+                                if (currentBlock.WorkArea.Width > 0 && currentUnit.Blocks.Any(x => x.Content != null))
                                 {
                                     FinalizeUnitIfAnyBlockContainsNullContent(ref paragraphUnit, ref currentUnit, ref currentBlock, currentLayoutingItem, textElement.Font.Build(), out var finalized);
 
@@ -1493,13 +1493,9 @@ namespace Zalsatix.PDFFlow.Layouting
                     if (element is FormattedTextElement textElement)
                     {
                         var lines = GetContent(textElement);
-                        // An element with no lines is only reported on the console; the
-                        // ElementAt(0) that follows still requires at least one line.
-                        if (lines.Count == 0)
-                        {
-                            System.Console.WriteLine("An error has occured on width and tabulation calculation.");
-                        }
-                        var result = lines.ElementAt(0);
+                        // An element with no lines, such as a page number on a page within its
+                        // offset, adds no width.
+                        var result = lines.Count > 0 ? lines.ElementAt(0) : string.Empty;
                         var localWidth = _graphics.TextWidth(result, textElement.Font.Build(), _nativeDocument);
                         tabulatedElementsWidth += localWidth;
                         count++;
@@ -1535,7 +1531,7 @@ namespace Zalsatix.PDFFlow.Layouting
                         {
                             shouldCut = true;
                         }
-                        var result = GetContent(textElement)[0];
+                        var result = GetContent(textElement).FirstOrDefault() ?? string.Empty;
                         var localWidth = _graphics.TextWidth(result, textElement.Font.Build(), _nativeDocument);
                         var tempNewWidth = availableCenterWidth - tabulatedElementsWidth;
                         if (localWidth >= tempNewWidth)
@@ -1589,7 +1585,7 @@ namespace Zalsatix.PDFFlow.Layouting
                         {
                             shouldCut = true;
                         }
-                        var result = GetContent(textElement)[0];
+                        var result = GetContent(textElement).FirstOrDefault() ?? string.Empty;
                         var localWidth = _graphics.TextWidth(result, textElement.Font.Build(), _nativeDocument);
                         var usedSpace = (float)GetEndOfPreviousBlocks(currentUnit) + tabulatedElementsWidth;
                         var availableSpaceToTab = (float)closestTabulation.Position - usedSpace;

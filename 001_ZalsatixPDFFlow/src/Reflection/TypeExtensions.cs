@@ -105,8 +105,9 @@ namespace Zalsatix.PDFFlow.Reflection
             }
 
             // Non-array collections use their first generic argument, so for
-            // Dictionary<TKey,TValue> this gives TKey.
-            var gt = type.GetGenericArguments()[0];
+            // Dictionary<TKey,TValue> this gives TKey. A non-generic type uses the argument of
+            // the IEnumerable<T> it implements.
+            var gt = (type.IsGenericType ? type : type.GetInterface(typeof(IEnumerable<>).Name)).GetGenericArguments()[0];
 
             return gt;
         }
@@ -231,11 +232,11 @@ namespace Zalsatix.PDFFlow.Reflection
             // Force it back to its actual type in case it's Nullable
             desiredType = desiredType.GetUnderlyingType();
 
-            // A null or empty string for a primitive or decimal target gives a boxed Int32 0,
-            // whatever the target type.
+            // A null or empty string for a primitive or decimal target gives the target type's
+            // zero value, e.g. 0d for double or false for bool.
             if ((desiredType.IsPrimitive || desiredType == typeof(Decimal)) &&
                  (valueType == _stringType && String.IsNullOrEmpty((String)value)))
-                return 0;
+                return desiredType.GetDefault();
 
             if (value == null)
                 return null;
@@ -247,6 +248,9 @@ namespace Zalsatix.PDFFlow.Reflection
             // Enum names are parsed case-insensitively, so "red" matches Red.
             if (desiredType.IsEnum && valueType == _stringType) // conversion      
                 return Enum.Parse(desiredType, value.ToString(), true);
+            // Integer values are taken as the enum's underlying number.
+            if (desiredType.IsEnum)
+                return Enum.ToObject(desiredType, value);
 
             // byte[] and string convert through Base64 in both directions.
             if (desiredType.IsArray && desiredType == _byteArrayType &&

@@ -92,7 +92,7 @@ namespace Zalsatix.PDFFlow.Models.Shared
             if (formatProvider == null)
                 formatProvider = CultureInfo.CurrentCulture;
             
-            return string.Format(format, formatProvider);
+            return "(" + X.ToString(format, formatProvider) + "; " + Y.ToString(format, formatProvider) + ")";
         }
 
         /// <summary>

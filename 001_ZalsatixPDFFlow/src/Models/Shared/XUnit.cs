@@ -313,7 +313,7 @@ namespace Zalsatix.PDFFlow.Models.Shared
             return false;
         }
 
-        public override int GetHashCode() => Value.GetHashCode() ^ Type.GetHashCode();
+        public override int GetHashCode() => IsNull() ? 0 : Value.GetHashCode() ^ Type.GetHashCode();
 
         /// <summary>
         /// Parse the string
