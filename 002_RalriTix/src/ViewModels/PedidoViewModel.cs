@@ -199,7 +199,6 @@ namespace RalriTix.ViewModels
             if(_IdPedido==0) await CargarPedidosPendientes();
         }
         private StaticVendor _vendor;
-        private Vendedor _vendedor;
         public Vendedor _Vendedor
         {
             get { return _vendor.VendedorStatic; }
