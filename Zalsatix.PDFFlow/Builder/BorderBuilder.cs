@@ -17,7 +17,7 @@ namespace Zalsatix.PDFFlow.Builder
         /// <summary>
         /// A new instance on each read, so the four sides never share one object.
         /// </summary>
-        private static BorderSide DefaultBorderSide => new BorderSide(XUnit.FromPoint(0.5f), Stroke.None, Color.Black);
+        private static BorderSide DefaultBorderSide => new BorderSide(UserUtils.StyleSheet.DefaultBorderWidth, Stroke.None, Color.Black);
 
         private BorderBuilder()
         {

@@ -34,7 +34,7 @@ namespace Zalsatix.PDFFlow.Builder
         /// </summary>
         private ImageBuilder(SectionBuilder sectionBuilder, RepeatingAreaBuilder areaBuilder, TableCellBuilder cellBuilder)
         {
-            ContentItemBuilder.Margins = new Box((XUnit)float.NaN);
+            ContentItemBuilder.Margins = new Box(XUnit.Null);
             var side = new BorderSide(XUnit.Null, Stroke.None, Color.None);
             ContentItemBuilder.Border = new Border(side, side, side, side, true);
             _sectionBuilder = sectionBuilder;
@@ -146,7 +146,7 @@ namespace Zalsatix.PDFFlow.Builder
         {
             if (Style == null)
             {
-                object container = (object)_sectionBuilder ?? (object)_areaBuilder ?? _cellBuilder;
+                object container = _sectionBuilder ?? (object)_areaBuilder ?? _cellBuilder;
                 Style = BuilderUtils.GetStyleSet(container)?.ImageStyle
                     ?? StyleSheet.DefaultImageStyleBuilder(BuilderUtils.GetStyle(container));
             }

@@ -44,7 +44,7 @@ namespace Zalsatix.PDFFlow.Builder
         /// </summary>
         private InlineImageBuilder() : base()
         {
-            ContentItemBuilder.Margins = new Box((XUnit)float.NaN);
+            ContentItemBuilder.Margins = new Box(XUnit.Null);
 
             BorderSide defBorderSide = new BorderSide(XUnit.Null, Stroke.None, Color.None);
             // Because these default sides have a width set, ApplyStyle treats them as already set
@@ -597,30 +597,30 @@ namespace Zalsatix.PDFFlow.Builder
             {
                 if (ContentItemBuilder.Margins.Value.Left.IsNull())
                 {
-                    SetMarginLeft((float)style.MarginLeft);
+                    SetMarginLeft(style.MarginLeft);
                 }
 
                 if (ContentItemBuilder.Margins.Value.Top.IsNull())
                 {
-                    SetMarginTop((float)style.MarginTop);
+                    SetMarginTop(style.MarginTop);
                 }
 
                 if (ContentItemBuilder.Margins.Value.Right.IsNull())
                 {
-                    SetMarginRight((float)style.MarginRight);
+                    SetMarginRight(style.MarginRight);
                 }
 
                 if (ContentItemBuilder.Margins.Value.Bottom.IsNull())
                 {
-                    SetMarginBottom((float)style.MarginBottom);
+                    SetMarginBottom(style.MarginBottom);
                 }
             }
             else
             {
-                SetMarginLeft((float)style.MarginLeft);
-                SetMarginTop((float)style.MarginTop);
-                SetMarginRight((float)style.MarginRight);
-                SetMarginBottom((float)style.MarginBottom);
+                SetMarginLeft(style.MarginLeft);
+                SetMarginTop(style.MarginTop);
+                SetMarginRight(style.MarginRight);
+                SetMarginBottom(style.MarginBottom);
             }
 
             // Alignment, page break, keep-with-next and background are taken from the style only
@@ -734,7 +734,7 @@ namespace Zalsatix.PDFFlow.Builder
                 // border is drawn inside the space the margin reserves. For example, a left margin
                 // of 4 with a 1.5 wide solid black left border becomes 5.5. Borders with no
                 // stroke, no color or zero width add nothing.
-                margins = new Box((XUnit)((float)margins.Left + (float)GetVisibleBorderWidth(ContentItemBuilder.Border.Value.Left)), (XUnit)((float)margins.Top + (float)GetVisibleBorderWidth(ContentItemBuilder.Border.Value.Top)), (XUnit)((float)margins.Right + (float)GetVisibleBorderWidth(ContentItemBuilder.Border.Value.Right)), (XUnit)((float)margins.Bottom + (float)GetVisibleBorderWidth(ContentItemBuilder.Border.Value.Bottom)));
+                margins = new Box(margins.Left + GetVisibleBorderWidth(ContentItemBuilder.Border.Value.Left), margins.Top + GetVisibleBorderWidth(ContentItemBuilder.Border.Value.Top), margins.Right + GetVisibleBorderWidth(ContentItemBuilder.Border.Value.Right), margins.Bottom + GetVisibleBorderWidth(ContentItemBuilder.Border.Value.Bottom));
             }
 
             // The ratio check runs only when a ratio was given through SetRatio and both sides are
@@ -749,7 +749,7 @@ namespace Zalsatix.PDFFlow.Builder
                     throw new ArgumentException("Width and height of image does not correspond it's aspect ratio.");
             }
 
-            Box r = ContentItemBuilder.Paddings ?? UserUtils.StyleSheet.DefaultImageStyleBuilder(null).GetPaddings().Value;
+            Box paddings = ContentItemBuilder.Paddings ?? UserUtils.StyleSheet.DefaultImageStyleBuilder(null).GetPaddings().Value;
             // Alignment has no fallback here; it relies on ApplyStyle having filled it from the
             // style. A style factory that leaves it null makes .Value throw.
             HorizontalAlignment align = ContentItemBuilder.Alignment.Value;
@@ -760,7 +760,7 @@ namespace Zalsatix.PDFFlow.Builder
             Border border = ContentItemBuilder.Border ?? UserUtils.StyleSheet.DefaultStyleBuilder().GetBorder();
             Color backColor = ContentItemBuilder.BackgroundColor ?? UserUtils.StyleSheet.DefaultStyle().BackColor;
 
-            InlineImageElement inlineImage = new InlineImageElement(margins, r, align, breakPage, keepWithNext, border, backColor, _builder.Width, _builder.Height, _builder.Scale, _builder.ImageFile, _builder.ImageContent);
+            InlineImageElement inlineImage = new InlineImageElement(margins, paddings, align, breakPage, keepWithNext, border, backColor, _builder.Width, _builder.Height, _builder.Scale, _builder.ImageFile, _builder.ImageContent);
             // Validation runs on the finished element, so errors from the combined values surface
             // at build time rather than in the setters.
             inlineImage.Validate(nameof(Build));
@@ -772,12 +772,12 @@ namespace Zalsatix.PDFFlow.Builder
             // A side counts as visible only when its stroke and color are both set and not None,
             // and its width is not zero. Otherwise it contributes no extra margin, even if a width
             // is set.
-            if (side.Stroke.HasValue && side.Stroke != Stroke.None && side.Color.HasValue && side.Color != Color.None && side.Width != (XUnit)0f)
+            if (side.Stroke.HasValue && side.Stroke != Stroke.None && side.Color.HasValue && side.Color != Color.None && side.Width != XUnit.Zero)
             {
                 return side.Width.Value;
             }
 
-            return (XUnit)0f;
+            return XUnit.Zero;
         }
 
         #endregion Build

@@ -65,7 +65,7 @@ namespace Zalsatix.PDFFlow.Builder
 			// The flag is read into a local first because reading ContentItemBuilder or
 			// _formatting resets it to false; after the precondition call below it would always
 			// read false.
-			bool b = isFormattingSpecifiedAtCreation;
+			bool wasFormattingSpecifiedAtCreation = isFormattingSpecifiedAtCreation;
 			
 			// Content-item settings such as margins or alignment must also not be set before a
 			// style is applied. This call also resets the creation flag through the
@@ -74,7 +74,7 @@ namespace Zalsatix.PDFFlow.Builder
 			// The style must come before any explicit formatting, so that formatting can override
 			// it. The one exception is formatting passed to a section AddLine overload, which
 			// isFormattingSpecifiedAtCreation marks.
-			if (!b && _formatting.IsSetup())
+			if (!wasFormattingSpecifiedAtCreation && _formatting.IsSetup())
 			{
 				throw new InvalidOperationException("Must apply the style first, apply formatting next.");
 			}

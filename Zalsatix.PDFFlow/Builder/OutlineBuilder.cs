@@ -64,7 +64,7 @@ namespace Zalsatix.PDFFlow.Builder
 		/// <summary>
 		/// When no underline color is given, the underline takes the font color.
 		/// </summary>
-		public OutlineBuilder SetCaption(string outlineCaption, Color fontColor, float fontSize = 11, string fontName = "Helvetica", bool isBold = false, bool isItalic = false, Stroke underlineStroke = Stroke.None, Color? underlineColor = null)
+		public OutlineBuilder SetCaption(string outlineCaption, Color fontColor, float fontSize = 11, string fontName = FontNames.Helvetica, bool isBold = false, bool isItalic = false, Stroke underlineStroke = Stroke.None, Color? underlineColor = null)
 		{
             Caption = TextElementBuilder.WithContent(outlineCaption).SetFont(StyleSheet.DefaultFont()).SetFontColor(fontColor).SetFontSize(fontSize).SetFontName(fontName).SetBold(isBold).SetItalic(isItalic).SetUnderline(underlineStroke, underlineColor ?? fontColor) as TextElementBuilder;
             return this;

@@ -76,15 +76,15 @@ namespace Zalsatix.PDFFlow.Builder
 		internal object InnerOutline { get; private set; }
 		internal object InnerDestination { get; private set; }
 
-		internal OutlineElementBuilder SetInnerOutline(object o)
+		internal OutlineElementBuilder SetInnerOutline(object innerOutline)
 		{
-			InnerOutline = o;
+			InnerOutline = innerOutline;
 			return this;
 		}
 
-        internal OutlineElementBuilder SetInnerDestination(object o)
+        internal OutlineElementBuilder SetInnerDestination(object innerDestination)
         {
-            InnerDestination = o;
+            InnerDestination = innerDestination;
             return this;
         }
 

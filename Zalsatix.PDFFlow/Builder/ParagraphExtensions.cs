@@ -339,8 +339,7 @@ namespace Zalsatix.PDFFlow.Builder
         public static FormattedTextElementBuilder AddPageNumber(this ParagraphBuilder paragraph, string customText = "", uint? offset = null)
         {
             // Same as the full overload, with no font forced on the element.
-            FormattedTextElementBuilder element = paragraph.AddPageNumber(customText, offset, FontBuilder.NoFont());
-            return element;
+            return paragraph.AddPageNumber(customText, offset, FontBuilder.NoFont());
         }
 
         /// <summary>
@@ -354,8 +353,7 @@ namespace Zalsatix.PDFFlow.Builder
         public static FormattedTextElementBuilder AddPageNumber(this ParagraphBuilder paragraph, string customText, FontBuilder font)
         {
             // A null offset is passed through unchanged.
-            FormattedTextElementBuilder element = paragraph.AddPageNumber(customText, null, font);
-            return element;
+            return paragraph.AddPageNumber(customText, null, font);
         }
 
         /// <summary>
@@ -425,8 +423,7 @@ namespace Zalsatix.PDFFlow.Builder
         /// <returns></returns>
         public static FormattedTextElementBuilder AddPageCount(this ParagraphBuilder paragraph, int lengthOfNumber, string customText = "")
         {
-            FormattedTextElementBuilder element = paragraph.AddPageCount(lengthOfNumber, customText, FontBuilder.NoFont());
-            return element;
+            return paragraph.AddPageCount(lengthOfNumber, customText, FontBuilder.NoFont());
         }
 
         /// <summary>

@@ -589,15 +589,15 @@ namespace Zalsatix.PDFFlow.Builder
 		{
 			// The border builder is seeded with the current four sides, so the callback changes
 			// only what it touches. A null callback rewrites the sides unchanged.
-			var bs1 = this.BorderLeft.Value;
-			var bs2 = this.BorderTop.Value;
-			var bs3 = this.BorderRight.Value;
-			var bs4 = this.BorderBottom.Value;
+			var left = this.BorderLeft.Value;
+			var top = this.BorderTop.Value;
+			var right = this.BorderRight.Value;
+			var bottom = this.BorderBottom.Value;
 			var builder = BorderBuilder.New()
-				.SetLeftBorder(bs1.Width, bs1.Stroke, bs1.Color)
-				.SetTopBorder(bs2.Width, bs2.Stroke, bs2.Color)
-				.SetRightBorder(bs3.Width, bs3.Stroke, bs3.Color)
-				.SetBottomBorder(bs4.Width, bs4.Stroke, bs4.Color);
+				.SetLeftBorder(left.Width, left.Stroke, left.Color)
+				.SetTopBorder(top.Width, top.Stroke, top.Color)
+				.SetRightBorder(right.Width, right.Stroke, right.Color)
+				.SetBottomBorder(bottom.Width, bottom.Stroke, bottom.Color);
 
 			borderConfigure?.Invoke(builder);
 			var border = builder.Build(true);

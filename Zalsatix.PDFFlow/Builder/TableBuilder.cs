@@ -153,8 +153,7 @@ namespace Zalsatix.PDFFlow.Builder
                     ApplyStyleToFormatting(_tableContentRowStyleBuilder.Build(), fmt);
                 else
                 {
-                    Models.Content.NewStyle defaultStyle = StyleSheet.DefaultContentRowStyle();
-                    ApplyStyleToFormatting(defaultStyle, fmt);
+                    ApplyStyleToFormatting(StyleSheet.DefaultContentRowStyle(), fmt);
                 }
 
                 return FromTableCellFormattingToCellStyle(fmt);
@@ -342,8 +341,7 @@ namespace Zalsatix.PDFFlow.Builder
 
         public DocumentBuilder ToDocument()
         {
-            SectionBuilder section = ToSection();
-            return section.ToDocument();
+            return ToSection().ToDocument();
         }
 
         #endregion
@@ -1355,14 +1353,14 @@ namespace Zalsatix.PDFFlow.Builder
                 // When appending, at least one existing bound property name must also exist on T.
                 // If none match, the data would not fit any column and TableDataSourceException is
                 // thrown. The check is skipped when no columns exist yet.
-                string[] notUsedColumns = ColumnsBuilder
+                string[] boundProperties = ColumnsBuilder
                         .Where(c => c.Binding != null)
                         .Select(c => c.Binding.BoundedProperty)
                         .ToArray();
 
                 string[] currentProps = properties.Select(p => p.Name).ToArray();
-                if (!notUsedColumns.Any(cp => currentProps.Contains(cp)))
-                    throw new TableDataSourceException(notUsedColumns, currentProps);
+                if (!boundProperties.Any(cp => currentProps.Contains(cp)))
+                    throw new TableDataSourceException(boundProperties, currentProps);
             }
 
             foreach (IMemberAccessor propertyInfo in properties)
@@ -1904,20 +1902,20 @@ namespace Zalsatix.PDFFlow.Builder
             if (Margins.HasValue)
             {
                 if (Margins.Value.Left.IsNull())
-                    SetMarginLeft((float)style.MarginLeft);
+                    SetMarginLeft(style.MarginLeft);
                 if (Margins.Value.Top.IsNull())
-                    SetMarginTop((float)style.MarginTop);
+                    SetMarginTop(style.MarginTop);
                 if (Margins.Value.Right.IsNull())
-                    SetMarginRight((float)style.MarginRight);
+                    SetMarginRight(style.MarginRight);
                 if (Margins.Value.Bottom.IsNull())
-                    SetMarginBottom((float)style.MarginBottom);
+                    SetMarginBottom(style.MarginBottom);
             }
             else
             {
-                SetMarginLeft((float)style.MarginLeft);
-                SetMarginTop((float)style.MarginTop);
-                SetMarginRight((float)style.MarginRight);
-                SetMarginBottom((float)style.MarginBottom);
+                SetMarginLeft(style.MarginLeft);
+                SetMarginTop(style.MarginTop);
+                SetMarginRight(style.MarginRight);
+                SetMarginBottom(style.MarginBottom);
             }
 
             if (!Alignment.HasValue)
@@ -2315,9 +2313,7 @@ namespace Zalsatix.PDFFlow.Builder
         {
             if (Rows.Count > 0)
             {
-                return (float)(
-                        Rows.Max(row => row.Cells[0].Style.Border.Value.Left.Width.Value)
-                );
+                return Rows.Max(row => row.Cells[0].Style.Border.Value.Left.Width.Value);
             }
 
             return 0;
@@ -2331,9 +2327,7 @@ namespace Zalsatix.PDFFlow.Builder
         {
             if (Rows.Count > 0)
             {
-                return (float)(
-                        Rows.Max(row => row.Cells[row.Cells.Count - 1].Style.Border.Value.Right.Width.Value)
-                );
+                return Rows.Max(row => row.Cells[row.Cells.Count - 1].Style.Border.Value.Right.Width.Value);
             }
 
             return 0;

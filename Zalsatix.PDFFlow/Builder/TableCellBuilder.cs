@@ -271,19 +271,19 @@ namespace Zalsatix.PDFFlow.Builder
             // only.
             if (!float.IsNaN(left))
             {
-                Formatting.PaddingLeft = (XUnit) left;
+                Formatting.PaddingLeft = left;
             }
             if (!float.IsNaN(top))
             {
-                Formatting.PaddingTop = (XUnit) top;
+                Formatting.PaddingTop = top;
             }
             if (!float.IsNaN(right))
             {
-                Formatting.PaddingRight = (XUnit) right;
+                Formatting.PaddingRight = right;
             }
             if (!float.IsNaN(bottom))
             {
-                Formatting.PaddingBottom = (XUnit) bottom;
+                Formatting.PaddingBottom = bottom;
             }
             return this;
         }
@@ -295,7 +295,7 @@ namespace Zalsatix.PDFFlow.Builder
         public TableCellBuilder SetPadding(Box paddings)
         {
             // Each Box side is converted to float and goes through the NaN-aware overload above.
-            SetPadding((float) paddings.Left, (float) paddings.Top, (float) paddings.Right, (float) paddings.Bottom);
+            SetPadding(paddings.Left, paddings.Top, paddings.Right, paddings.Bottom);
             return this;
         }
 
@@ -316,7 +316,7 @@ namespace Zalsatix.PDFFlow.Builder
         {
             // The Box is built with the vertical value first and the horizontal value second, the
             // reverse of this method's parameter order.
-            return SetPadding(new Box((XUnit) vertical, (XUnit) horizontal));
+            return SetPadding(new Box(vertical, horizontal));
         }
 
         /// <summary>
@@ -619,10 +619,10 @@ namespace Zalsatix.PDFFlow.Builder
         {
             InitStyle();
             // Each side keeps its current stroke and colour, and only the width changes.
-            StyleBuilder.SetBorderLeft((XUnit) widthLeft, StyleBuilder.GetBorder().Left.Stroke, StyleBuilder.GetBorder().Left.Color);
-            StyleBuilder.SetBorderTop((XUnit) widthTop,StyleBuilder.GetBorder().Top.Stroke, StyleBuilder.GetBorder().Top.Color);
-            StyleBuilder.SetBorderRight((XUnit) widthRight, StyleBuilder.GetBorder().Right.Stroke, StyleBuilder.GetBorder().Right.Color);
-            StyleBuilder.SetBorderBottom((XUnit) widthBottom, StyleBuilder.GetBorder().Bottom.Stroke, StyleBuilder.GetBorder().Bottom.Color);
+            StyleBuilder.SetBorderLeft(widthLeft, StyleBuilder.GetBorder().Left.Stroke, StyleBuilder.GetBorder().Left.Color);
+            StyleBuilder.SetBorderTop(widthTop,StyleBuilder.GetBorder().Top.Stroke, StyleBuilder.GetBorder().Top.Color);
+            StyleBuilder.SetBorderRight(widthRight, StyleBuilder.GetBorder().Right.Stroke, StyleBuilder.GetBorder().Right.Color);
+            StyleBuilder.SetBorderBottom(widthBottom, StyleBuilder.GetBorder().Bottom.Stroke, StyleBuilder.GetBorder().Bottom.Color);
             return this;
         }
 
@@ -659,7 +659,7 @@ namespace Zalsatix.PDFFlow.Builder
             SetBorderColor(color);
             // The width is the style sheet default, so any width set earlier on this cell is
             // overwritten.
-            SetBorderWidth((float) StyleSheet.DefaultBorderWidth);
+            SetBorderWidth(StyleSheet.DefaultBorderWidth);
             return this;
         }
 
@@ -669,7 +669,7 @@ namespace Zalsatix.PDFFlow.Builder
         public TableCellBuilder SetBorder(Stroke strokeStyle = Stroke.Solid)
         {
             SetBorderStroke(strokeStyle);
-            SetBorderWidth((float) StyleSheet.DefaultBorderWidth);
+            SetBorderWidth(StyleSheet.DefaultBorderWidth);
             SetBorderColor(StyleSheet.DefaultBorderEnabledColor);
             return this;
         }
@@ -783,28 +783,28 @@ namespace Zalsatix.PDFFlow.Builder
             {
                 if (Formatting.PaddingLeft.Value.HasValue())
                 {
-                    Precondition.NotNegative((float) Formatting.PaddingLeft.Value);
+                    Precondition.NotNegative(Formatting.PaddingLeft.Value);
                 }
             }
             if (Formatting.PaddingTop.HasValue)
             {
                 if (Formatting.PaddingTop.Value.HasValue())
                 {
-                    Precondition.NotNegative((float) Formatting.PaddingTop.Value);
+                    Precondition.NotNegative(Formatting.PaddingTop.Value);
                 }
             }
             if (Formatting.PaddingRight.HasValue)
             {
                 if (Formatting.PaddingRight.Value.HasValue())
                 {
-                    Precondition.NotNegative((float) Formatting.PaddingRight.Value);
+                    Precondition.NotNegative(Formatting.PaddingRight.Value);
                 }
             }
             if (Formatting.PaddingBottom.HasValue)
             {
                 if (Formatting.PaddingBottom.Value.HasValue())
                 {
-                    Precondition.NotNegative((float) Formatting.PaddingBottom.Value);
+                    Precondition.NotNegative(Formatting.PaddingBottom.Value);
                 }
             }
         }
@@ -841,7 +841,7 @@ namespace Zalsatix.PDFFlow.Builder
                         // cell border.
                         paragraphBuilder.ApplyStyleFromTableCellBuild(style.Clone()
                             .SetBackColor(Inherit.Parent)
-                            .SetBorder(new XUnit?(StyleSheet.DefaultBorderWidth), new Stroke?(StyleSheet.DefaultBorderStroke), StyleSheet.DefaultBorderColor)
+                            .SetBorder(StyleSheet.DefaultBorderWidth, StyleSheet.DefaultBorderStroke, StyleSheet.DefaultBorderColor)
                             .SetBorder(Inherit.Default));
                     }
                     else
@@ -914,7 +914,7 @@ namespace Zalsatix.PDFFlow.Builder
                 }
                 // Built items are added after any items already added directly, so direct items
                 // come first in the cell.
-                Content.Add((ContentItem) BuilderUtils.Build<IContentItem>(builder));
+                Content.Add(BuilderUtils.Build<IContentItem>(builder));
             }
             // Builders are dropped once built, so a second Build does not add their items again.
             // Content itself is kept.

@@ -33,11 +33,10 @@ namespace Zalsatix.PDFFlow.Builder
 
 		internal static TextElementBuilder FromElement(TextElement element)
 		{
-			FormattedTextElementBuilder fte = new TextElementBuilder(null).AddContent(element.Content);
-			fte.SetFont(element.Font);
-			fte.SetBackColor(element.BackgroundColor);
-			// The cast always works because the object was created as a TextElementBuilder.
-			return fte as TextElementBuilder;
+			TextElementBuilder builder = new TextElementBuilder(null).AddContent(element.Content);
+			builder.SetFont(element.Font);
+			builder.SetBackColor(element.BackgroundColor);
+			return builder;
 		}
 
 		// Setting the content
