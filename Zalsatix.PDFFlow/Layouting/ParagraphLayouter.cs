@@ -26,7 +26,6 @@ namespace Zalsatix.PDFFlow.Layouting
         private readonly IOutlineService _outlineService;
         private readonly IMultilevelListService _multilevelListService;
         private bool _isOutlineCaption;
-        private LayoutingContext _layoutingContext { get => LayoutingContext; set => LayoutingContext = value; }
         private Graphics _graphics;
         private float MultilineListElementShift;
         public ParagraphLayouter(INativeDocument nativeDocument, ILayouter<Image> imageLayouter, IOutlineService outlineService, IMultilevelListService multilevelListService)
@@ -44,10 +43,9 @@ namespace Zalsatix.PDFFlow.Layouting
             if (layoutingContext == null)
                 throw new ArgumentNullException(nameof(layoutingContext));
 
-            var currentLayoutingItem = layoutingItem;
             // Text is measured with graphics for the page this context belongs to.
             _graphics = _nativeDocument.CreateGraphics(layoutingContext.PageNumber);
-            _layoutingContext = layoutingContext;
+            LayoutingContext = layoutingContext;
 
             if (layoutingItem.Tabs.Count > 0)
             {
@@ -63,25 +61,25 @@ namespace Zalsatix.PDFFlow.Layouting
                 // Tabs force Truncate, because the tab calculations assume the text of each
                 // element stays on one line. This overwrites the paragraph's own setting on the
                 // item passed in.
-                currentLayoutingItem.TextOverflowAction = TextOverflowAction.Truncate;
+                layoutingItem.TextOverflowAction = TextOverflowAction.Truncate;
             }
 
             LayoutUnit paragraphUnit = null;
             // When the area cannot hold even the paragraph's vertical margins and borders, a
             // non-fixed context is replaced by a new one. In a fixed context that came from the
             // document flow, the result is reported as NotEnoughArea with no content.
-            if (!RequestNewContext(ref paragraphUnit, currentLayoutingItem))
+            if (!RequestNewContext(ref paragraphUnit, layoutingItem))
             {
                 var result = CreateResult(ref paragraphUnit, layoutingItem, false);
                 result.NotEnoughArea();
                 return result;
             }
 
-            paragraphUnit = CreateRootUnit(currentLayoutingItem);
+            paragraphUnit = CreateRootUnit(layoutingItem);
             paragraphUnit.ContentItemPart = ContentItemPart.Beginning;
 
-            CalculateRelativeTabulations(paragraphUnit, ref currentLayoutingItem);
-            var currentUnit = CreateNewUnit(paragraphUnit, currentLayoutingItem.FirstLineIndent);
+            CalculateRelativeTabulations(paragraphUnit, ref layoutingItem);
+            var currentUnit = CreateNewUnit(paragraphUnit, layoutingItem.FirstLineIndent);
             LayoutUnitBlock currentBlock = null;
             // The shift is reset before the first line, so the first line keeps the plain
             // first-line indent and the list marker sets the shift anew.
@@ -90,8 +88,8 @@ namespace Zalsatix.PDFFlow.Layouting
             {
                 // A paragraph without a list clears the list state, so numbering restarts with the
                 // next list paragraph.
-                _multilevelListService.CreateListLevelCacheElement(currentLayoutingItem.List.Level, currentLayoutingItem.List.NumerationStyle);
-                currentBlock = CreateNewListTypeElementBlock(ref paragraphUnit, ref currentUnit, ref currentBlock, currentLayoutingItem);
+                _multilevelListService.CreateListLevelCacheElement(layoutingItem.List.Level, layoutingItem.List.NumerationStyle);
+                currentBlock = CreateNewListTypeElementBlock(ref paragraphUnit, ref currentUnit, ref currentBlock, layoutingItem);
             }
             else
             {
@@ -101,9 +99,9 @@ namespace Zalsatix.PDFFlow.Layouting
 
             // The top margin and border are taken from the available height once, before the lines
             // are placed. FinalizeUnit then only subtracts line heights.
-            _layoutingContext.ShrinkWorkArea(paragraphUnit.WorkArea.Margins.Top);
+            LayoutingContext.ShrinkWorkArea(paragraphUnit.WorkArea.Margins.Top);
 
-            ProcessParagraphElements(currentLayoutingItem, ref paragraphUnit, ref currentUnit, ref currentBlock);
+            ProcessParagraphElements(layoutingItem, ref paragraphUnit, ref currentUnit, ref currentBlock);
 
             // The shift is reset so it does not leak into the next paragraph laid out by this
             // instance.
@@ -117,7 +115,7 @@ namespace Zalsatix.PDFFlow.Layouting
             // line made only of an image still counts as content.
             if (currentUnit.Blocks.Any(x => x.Content != null || x.Element is InlineImageElement))
             {
-                FinalizeUnit(ref paragraphUnit, ref currentUnit, ref currentBlock, currentLayoutingItem, true);
+                FinalizeUnit(ref paragraphUnit, ref currentUnit, ref currentBlock, layoutingItem, true);
             }
 
             // A paragraph that never moved to a new context is Whole; one that was split has its
@@ -125,12 +123,12 @@ namespace Zalsatix.PDFFlow.Layouting
             // GetNewContext.
             paragraphUnit.ContentItemPart = paragraphUnit.ContentItemPart == ContentItemPart.Beginning ?
                                             ContentItemPart.All : ContentItemPart.End;
-            return CreateResult(ref paragraphUnit, currentLayoutingItem);
+            return CreateResult(ref paragraphUnit, layoutingItem);
         }
 
         private LayoutResult CreateResult(ref LayoutUnit paragraphUnit, Paragraph currentLayoutingItem, bool complete = true)
         {
-            var result = new LayoutResult(currentLayoutingItem) { Snapshot = { Context = _layoutingContext } };
+            var result = new LayoutResult(currentLayoutingItem) { Snapshot = { Context = LayoutingContext } };
 
             if (paragraphUnit != null && paragraphUnit.LayoutUnits.Any())
             {
@@ -211,10 +209,10 @@ namespace Zalsatix.PDFFlow.Layouting
                         var measure = _graphics.TextWidth(pageCount.CustomText + new string('9', pageCount.LengthOfNumber), fontLocal, _nativeDocument);
                         string gapText = CalculateGapText(measure, fontLocal);
 
-                        TextElementBuilder element1 = CreateElement(FontBuilder.FromFont(pageCount.Font.Build()), gapText);
+                        TextElementBuilder gapElement = CreateElement(FontBuilder.FromFont(pageCount.Font.Build()), gapText);
 
                         BuildTextElement(ref paragraphUnit, ref currentUnit, ref currentBlock, currentLayoutingItem,
-                                         element1.Build() as FormattedTextElement, ref count, ref tabulatedElementsWidth, ref allCountTabulatedElements);
+                                         gapElement.Build() as FormattedTextElement, ref count, ref tabulatedElementsWidth, ref allCountTabulatedElements);
                     }
                 }
                 else if (element is InlineImageElement inlineImage)
@@ -236,7 +234,7 @@ namespace Zalsatix.PDFFlow.Layouting
                     // fit on an empty area.
                     if (currentBlock == null)
                     {
-                        GetNextContextForUnit(ref paragraphUnit, currentUnit, currentLayoutingItem, _layoutingContext.Fixed, _layoutingContext.IsCell);
+                        GetNextContextForUnit(ref paragraphUnit, currentUnit, currentLayoutingItem, LayoutingContext.Fixed, LayoutingContext.IsCell);
 
                         currentBlock = CreateNewBlock(currentUnit);
                         currentBlock = BuildInlineImage(inlineImage, currentBlock);
@@ -286,7 +284,7 @@ namespace Zalsatix.PDFFlow.Layouting
             var closestTabulation = GetNextTabulation(GetEndOfPreviousBlocks(currentUnit), currentLayoutingItem, isRight);
             // Tabs positioned beyond the available width of the layouting context are ignored, and
             // the element is laid out without a gap.
-            if (closestTabulation != null && closestTabulation.Position < _layoutingContext.WorkArea.Width)
+            if (closestTabulation != null && closestTabulation.Position < LayoutingContext.WorkArea.Width)
             {
                 CalculateTabulatedElementsWidthAndCount(
                     paragraphUnit, currentUnit, currentLayoutingItem, i, previousTabulationType, ref count, ref tabulatedElementsWidth, ref allCountTabulatedElements
@@ -380,7 +378,7 @@ namespace Zalsatix.PDFFlow.Layouting
 
                 var previousBlock = currentUnit.Blocks.Last();
                 var width = previousBlock.WorkArea.Width;
-                var rightSide = (float)previousBlock.WorkArea.Left + (float)width;
+                var rightSide = previousBlock.WorkArea.Left + width;
 
                 var pageNumber = BuilderUtils.Build<ParagraphElement>(TextElementBuilder
                     .WithContent(outlineElement.PageNumber.ToString())
@@ -392,7 +390,7 @@ namespace Zalsatix.PDFFlow.Layouting
                 var textWidth = lastBlock.WorkArea.Width;
                 // The page number block is moved to the right end of the line: the line width
                 // minus the page number width.
-                var leftShiftForPageNumberBlock = (float)currentUnit.WorkArea.Width - (float)textWidth;
+                var leftShiftForPageNumberBlock = currentUnit.WorkArea.Width - textWidth;
                 lastBlock.WorkArea = lastBlock.WorkArea.FromLeft(leftShiftForPageNumberBlock);
 
                 var spacingText = TextElementBuilder
@@ -768,17 +766,17 @@ namespace Zalsatix.PDFFlow.Layouting
                     // With an offset set, pages up to and including the offset show nothing. The
                     // number is shifted by PageNumberStart - 1 when a start is configured.
                     // Example: page 3 with start 5 shows 7.
-                    if (!pageNumber.Offset.HasValue || _layoutingContext.PageNumber > pageNumber.Offset.Value)
+                    if (!pageNumber.Offset.HasValue || LayoutingContext.PageNumber > pageNumber.Offset.Value)
                     {
                         var pageNumberString = string.Empty;
 
                         if (!string.IsNullOrEmpty(pageNumber.CustomText))
                             pageNumberString += pageNumber.CustomText;
 
-                        var currentPageNumber = (int)_layoutingContext.PageNumber +
-                            (_layoutingContext.Page.PageNumberStart > 0 ? (int)_layoutingContext.Page.PageNumberStart - 1 : 0);
+                        var currentPageNumber = (int)LayoutingContext.PageNumber +
+                            (LayoutingContext.Page.PageNumberStart > 0 ? (int)LayoutingContext.Page.PageNumberStart - 1 : 0);
 
-                        pageNumberString += NumerationFormatter.GetFormattedNumber(currentPageNumber, _layoutingContext.Page.NumerationStyle);
+                        pageNumberString += NumerationFormatter.GetFormattedNumber(currentPageNumber, LayoutingContext.Page.NumerationStyle);
 
                         return new List<string> {pageNumberString};
                     }
@@ -815,7 +813,7 @@ namespace Zalsatix.PDFFlow.Layouting
                     // Centred lines, and every line of an outline caption, are moved by half of
                     // the free width. Example: a 400 point paragraph with a 20 point margin and a
                     // 300 point line gives (400 - 20 - 300) / 2 = 40.
-                    indent = (paragraphUnit.WorkArea.Width - currentUnit.WorkArea.Margins.Left - (float)currentUnit.WorkArea.Width) / 2;
+                    indent = (paragraphUnit.WorkArea.Width - currentUnit.WorkArea.Margins.Left - currentUnit.WorkArea.Width) / 2;
                 }
                 else if (alignment == HorizontalAlignment.Right)
                 {
@@ -835,7 +833,7 @@ namespace Zalsatix.PDFFlow.Layouting
             var wordsInUnitCount = string.Concat(unit.Blocks.Select(x => x.Content as string))
                                          .Trim().Split(' ').Length - 1;
 
-            var wordSpace = (paragraphUnit.WorkArea.Width - unit.WorkArea.Margins.Horizontal - (float)unit.WorkArea.Width) / wordsInUnitCount;
+            var wordSpace = (paragraphUnit.WorkArea.Width - unit.WorkArea.Margins.Horizontal - unit.WorkArea.Width) / wordsInUnitCount;
             // Word spacing is held between -30 and 300 points, so a nearly empty line is not
             // spread to absurd gaps.
             wordSpace = wordSpace > 300 ? 300 : wordSpace < -30 ? -30 : wordSpace;
@@ -913,9 +911,9 @@ namespace Zalsatix.PDFFlow.Layouting
             var unit = new LayoutUnit();
 #pragma warning disable CS0618 // Type or member is obsolete
             unit.WorkArea = new LayoutEnvelope(
-                _layoutingContext.WorkArea.Left + layoutingItem.Margins.Left + layoutingItem.Border.Left.Width.Value,
-                _layoutingContext.WorkArea.Top + layoutingItem.Margins.Top + layoutingItem.Border.Top.Width.Value,
-                _layoutingContext.WorkArea.Width - layoutingItem.Margins.Horizontal - layoutingItem.Border.Horizontal,
+                LayoutingContext.WorkArea.Left + layoutingItem.Margins.Left + layoutingItem.Border.Left.Width.Value,
+                LayoutingContext.WorkArea.Top + layoutingItem.Margins.Top + layoutingItem.Border.Top.Width.Value,
+                LayoutingContext.WorkArea.Width - layoutingItem.Margins.Horizontal - layoutingItem.Border.Horizontal,
                 -(layoutingItem.Border.Vertical));
 #pragma warning restore CS0618 // Type or member is obsolete
             unit.ContentItem = layoutingItem;
@@ -938,16 +936,16 @@ namespace Zalsatix.PDFFlow.Layouting
             else
                 result.NotEnoughArea();
 
-            _layoutingContext.OutputPipe.Writer.Write(result);
+            LayoutingContext.OutputPipe.Writer.Write(result);
 
-            _layoutingContext = _layoutingContext.InputPipe.Reader.Read();
+            LayoutingContext = LayoutingContext.InputPipe.Reader.Read();
         }
 
         private bool RequestNewContext(ref LayoutUnit paragraphUnit, Paragraph layoutingItem)
         {
-            if (_layoutingContext.WorkArea.Height < layoutingItem.Margins.Vertical + (float)layoutingItem.Border.Vertical)
+            if (LayoutingContext.WorkArea.Height < layoutingItem.Margins.Vertical + (float)layoutingItem.Border.Vertical)
             {
-                if (!_layoutingContext.Fixed)
+                if (!LayoutingContext.Fixed)
                 {
                     GetNewContext(ref paragraphUnit, layoutingItem);
                 }
@@ -956,7 +954,7 @@ namespace Zalsatix.PDFFlow.Layouting
                     // A fixed context that came from a parent, or that did not come from the
                     // document flow area, cannot be handed back, so the shortage is raised as an
                     // exception.
-                    if (_layoutingContext.IsNewContextFromParent || !_layoutingContext.IsContextGetFromDocumentFlowArea)
+                    if (LayoutingContext.IsNewContextFromParent || !LayoutingContext.IsContextGetFromDocumentFlowArea)
                     {
                         throw new InvalidOperationException();
                     }
@@ -978,7 +976,7 @@ namespace Zalsatix.PDFFlow.Layouting
                 // The new context starts a fresh root unit marked Middle. The pending line is
                 // moved to top 0 of that unit so it is placed first on the new area.
                 paragraphUnit = CreateRootUnit(currentLayoutingItem);
-                _layoutingContext.ShrinkWorkArea(paragraphUnit.WorkArea.Margins.Top);
+                LayoutingContext.ShrinkWorkArea(paragraphUnit.WorkArea.Margins.Top);
                 paragraphUnit.ContentItemPart = ContentItemPart.Middle;
 
                 currentUnit.WorkArea = new LayoutEnvelope(
@@ -1085,12 +1083,12 @@ namespace Zalsatix.PDFFlow.Layouting
 
             // The line, plus the bottom border when one is actually drawn, must fit the remaining
             // height; otherwise the paragraph moves on before the line is added.
-            if (_layoutingContext.WorkArea.Height < currentUnit.WorkArea.Height + bottomBorderHeight)
+            if (LayoutingContext.WorkArea.Height < currentUnit.WorkArea.Height + bottomBorderHeight)
             {
-                GetNextContextForUnit(ref paragraphUnit, currentUnit, currentLayoutingItem, _layoutingContext.Fixed, _layoutingContext.IsCell);
+                GetNextContextForUnit(ref paragraphUnit, currentUnit, currentLayoutingItem, LayoutingContext.Fixed, LayoutingContext.IsCell);
             }
 
-            currentUnit = FinalizeComplete(currentUnit, paragraphUnit, _layoutingContext);
+            currentUnit = FinalizeComplete(currentUnit, paragraphUnit, LayoutingContext);
 
             currentBlock = CreateNewBlock(currentUnit);
         }
@@ -1099,8 +1097,7 @@ namespace Zalsatix.PDFFlow.Layouting
         {
             layoutingContext.ShrinkWorkArea(currentUnit.WorkArea.Height);
             AddUnitToParagraph(currentUnit, paragraphUnit);
-            currentUnit = CreateNewUnit(paragraphUnit);
-            return currentUnit;
+            return CreateNewUnit(paragraphUnit);
         }
 
         private LayoutUnitBlock BuildInlineImage(InlineImageElement inlineImage, LayoutUnitBlock currentBlock)
@@ -1109,7 +1106,7 @@ namespace Zalsatix.PDFFlow.Layouting
             if (inlineImage.Height <= 0 || inlineImage.Width <= 0)
                 throw new InvalidOperationException("The size of in-line image should be greater than zero.");
 
-            if (inlineImage.Width > _layoutingContext.WorkArea.FullWidth)
+            if (inlineImage.Width > LayoutingContext.WorkArea.FullWidth)
                 throw new NotEnoughSpaceException("The inline image is larger than the available space on the page. " +
                                                   $"Width: {inlineImage.Width}, Height: {inlineImage.Height}");
 
@@ -1125,15 +1122,15 @@ namespace Zalsatix.PDFFlow.Layouting
 #pragma warning disable CS0618 // Type or member is obsolete
             // The block is placed where the image layouter put the unit, shifted by the image
             // paddings: the left padding horizontally and the whole vertical padding downward.
-            currentBlock.WorkArea = new LayoutEnvelope((float)imageUnit.WorkArea.Left + inlineImage.Paddings.Left,
-                                                        (float)imageUnit.WorkArea.Top + inlineImage.Paddings.Vertical,
+            currentBlock.WorkArea = new LayoutEnvelope(imageUnit.WorkArea.Left + inlineImage.Paddings.Left,
+                                                        imageUnit.WorkArea.Top + inlineImage.Paddings.Vertical,
                                                         imageUnit.WorkArea.Width,
                                                         imageUnit.WorkArea.Height,
                                                         inlineImage.Margins);
 
             // The image's baseline is its full height plus any drawn top and bottom borders and
             // the vertical paddings, so its bottom sits on the text baseline.
-            currentBlock.Baseline = (float)imageUnit.WorkArea.Height +
+            currentBlock.Baseline = imageUnit.WorkArea.Height +
                                                 ((inlineImage.Border.Top.Stroke.HasValue && inlineImage.Border.Top.Stroke != Stroke.None && inlineImage.Border.Top.Color.HasValue && inlineImage.Border.Top.Color != Color.None && inlineImage.Border.Top.Width != 0) ? inlineImage.Border.Top.Width.Value : 0) +
                                                 ((inlineImage.Border.Bottom.Stroke.HasValue && inlineImage.Border.Bottom.Stroke != Stroke.None && inlineImage.Border.Bottom.Color.HasValue && inlineImage.Border.Bottom.Color != Color.None && inlineImage.Border.Bottom.Width != 0) ? inlineImage.Border.Bottom.Width.Value : 0) +
                                                 inlineImage.Paddings.Vertical;
@@ -1145,7 +1142,7 @@ namespace Zalsatix.PDFFlow.Layouting
 
         private LayoutingContext CreateInlineImageContext(LayoutUnitBlock currentBlock, Box margins)
         {
-            var context = new LayoutingContext
+            return new LayoutingContext
             {
                 WorkArea = new LayoutEnvelope(
                     currentBlock.WorkArea.Left + margins.Left,
@@ -1156,7 +1153,6 @@ namespace Zalsatix.PDFFlow.Layouting
                 PageNumber = LayoutingContext.PageNumber,
                 Parent = LayoutingContext
             };
-            return context;
         }
 
         private string GetContentForListTypeElement(Paragraph item)
@@ -1202,7 +1198,7 @@ namespace Zalsatix.PDFFlow.Layouting
         private FontBuilder GetFontForListTypeElement(Paragraph item)
         {
             var elementFont = FontBuilder.New()
-                    .With("Symbol", 24)
+                    .With(FontNames.Symbol, 24)
                     .SetColor(Color.Black);
 
             foreach (var paragraphElement in item.Content)
@@ -1220,9 +1216,9 @@ namespace Zalsatix.PDFFlow.Layouting
             {
                 // The bullet symbol is drawn in the Symbol font with its font-specific encoding.
                 listTypeElementFont = FontBuilder.New()
-                    .With("Symbol", elementFont.Size)
+                    .With(FontNames.Symbol, elementFont.Size)
                     .SetColor(elementFont.Color)
-                    .SetEncodingName("FontSpecific");
+                    .SetEncodingName(EncodingNames.FontSpecific);
             }
 
             if (item.List.ListType == ListType.Numbered)
@@ -1246,7 +1242,7 @@ namespace Zalsatix.PDFFlow.Layouting
                     case NumerationStyle.LowerCyrillic:
                         // Cyrillic numeration needs the CP1251 code page; the other styles keep
                         // the default encoding (null).
-                        encodingName = "CP1251";
+                        encodingName = EncodingNames.CP1251;
                         break;
                 }
                 listTypeElementFont = elementFont.SetEncodingName(encodingName);
@@ -1266,7 +1262,7 @@ namespace Zalsatix.PDFFlow.Layouting
         private LayoutUnitBlock CreateNewListTypeElementBlock(ref LayoutUnit paragraphUnit, ref LayoutUnit currentUnit, ref LayoutUnitBlock currentBlock, Paragraph item)
         {
             // The level indent is level times LevelLeftIndent; level 0 adds nothing.
-            var localLeftIndent = (float)item.List.LevelLeftIndent * item.List.Level;
+            var localLeftIndent = item.List.LevelLeftIndent * item.List.Level;
             currentUnit.WorkArea = currentUnit.WorkArea
                 .FromWidth(currentUnit.WorkArea.Width - localLeftIndent)
                 .FromLeft(currentUnit.WorkArea.Left + localLeftIndent)
@@ -1354,23 +1350,23 @@ namespace Zalsatix.PDFFlow.Layouting
                 {
                     // Non-text elements after a tab, such as images, fall back to this fixed font
                     // for the gap; an empty line list skips the word-fit check.
-                    font = FontBuilder.New().With("Helvetica", 10).Build();
+                    font = FontBuilder.New().With(FontNames.Helvetica, 10).Build();
                     lineNext = new List<string>().AsReadOnly();
                 }
                 //превышает число, значит пропускаем табуляцию
                 if (lineNext.Count > 0)
                 {
                     var localAvailableWidth = (float)GetEndOfCurrentLine(paragraphUnit) - (float)GetEndOfPreviousBlocks(currentUnit);
-                    var output1 = lineNext.ElementAt(0);
-                    var spaceIndex = output1.IndexOf(' ');
+                    var firstWord = lineNext.ElementAt(0);
+                    var spaceIndex = firstWord.IndexOf(' ');
                     if (spaceIndex > 0)
                     {
-                        output1 = output1.Substring(0, spaceIndex);
+                        firstWord = firstWord.Substring(0, spaceIndex);
                     }
                     // A left tab is skipped when even the first word of the following text cannot
                     // fit between the current end and the line end. The text then continues right
                     // after the previous blocks.
-                    if ((_graphics.TextWidth(output1, font, _nativeDocument) > localAvailableWidth) && (closestTab.Type == TabulationType.Left))
+                    if ((_graphics.TextWidth(firstWord, font, _nativeDocument) > localAvailableWidth) && (closestTab.Type == TabulationType.Left))
                         return;
                 }
                 // The gap is measured from the end of the previous blocks to where the text must
@@ -1510,9 +1506,9 @@ namespace Zalsatix.PDFFlow.Layouting
 
             if (closestTabulation.Type == TabulationType.Center)
             {
-                var availableSpace = (float)paragraphUnit.WorkArea.Width - (float)closestTabulation.Position;
+                var availableSpace = paragraphUnit.WorkArea.Width - (float)closestTabulation.Position;
                 var nextTabPosition = nextTabulation != null ? (float)nextTabulation.Position - (float)closestTabulation.Position : availableSpace;
-                var availableSpaceToTab = (float)Math.Min(nextTabPosition, availableSpace);
+                var availableSpaceToTab = Math.Min(nextTabPosition, availableSpace);
                 // A centred text can reach out on each side of the tab position by the smaller of
                 // the distance from the current end to the tab and the distance from the tab to
                 // the next tab or to the line end; the usable width is twice that. Example: tab at

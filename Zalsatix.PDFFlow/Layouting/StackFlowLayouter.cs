@@ -82,7 +82,7 @@ namespace Zalsatix.PDFFlow.Layouting
 
         internal LayoutingContext GetLayoutingContext(StackFlow item, LayoutUnit stackflowUnit, LayoutingContext layoutingContext)
         {
-            var contentContext = new LayoutingContext
+            return new LayoutingContext
             {
                 WorkArea = new LayoutEnvelope(stackflowUnit.WorkArea.Left + item.Spacing.Left, 
                     stackflowUnit.WorkArea.Top + item.Spacing.Top, 
@@ -93,7 +93,6 @@ namespace Zalsatix.PDFFlow.Layouting
                 PageNumber = layoutingContext.PageNumber,
                 Parent = layoutingContext
             };
-            return contentContext;
         }
 
         internal LayoutResult GetContentItemNextLayout(object contentItem, LayoutingContext contentContext)
@@ -169,7 +168,7 @@ namespace Zalsatix.PDFFlow.Layouting
                 if (contentContext.WorkArea.Top + contentUnit.WorkArea.Height + item.Spacing.Top >
                     stackflowUnit.WorkArea.Height)
                 {
-                    if ((float) contentContext.WorkArea.Left + contentUnit.WorkArea.Width + item.Spacing.Left <=
+                    if (contentContext.WorkArea.Left + contentUnit.WorkArea.Width + item.Spacing.Left <=
                         stackflowUnit.WorkArea.Width)
                     {
                         contentContext.WorkArea = contentContext.WorkArea

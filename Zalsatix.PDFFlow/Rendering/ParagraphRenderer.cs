@@ -121,12 +121,12 @@ namespace Zalsatix.PDFFlow.Rendering
                                 var envelope = new Envelope(_xOffset + _blockXOffset, _unitTop + block.WorkArea.Top - ii.Paddings.Top,
                                                             block.WorkArea.Width, block.WorkArea.Height, false);
 
-                                if (ii.ImageContent != null!
-                                 && ii.ImageContent.Binary != null!)
+                                if (ii.ImageContent != null
+                                 && ii.ImageContent.Binary != null)
                                 {
                                     _graphics.DrawImage(ii.ImageContent.Binary, envelope);
                                 }
-                                else if (ii.ImageFile.Href != null!)
+                                else if (ii.ImageFile.Href != null)
                                 {
                                     _graphics.DrawImage(ii.ImageFile.Href.LocalPath, envelope);
                                 }
@@ -134,11 +134,11 @@ namespace Zalsatix.PDFFlow.Rendering
                                 // The border rectangle grows by the paddings plus half of each
                                 // border width. This keeps the stroke, which is centred on the
                                 // edge, from covering the image.
-                                var envelope1 = new Envelope((float)envelope.Left - ii.Paddings.Left - 0.5f *(float)ii.Border.Left.Width!,
+                                var borderEnvelope = new Envelope((float)envelope.Left - ii.Paddings.Left - 0.5f *(float)ii.Border.Left.Width!,
                                                              (float)envelope.Top - ii.Paddings.Top - 0.5f * (float)ii.Border.Top.Width!, (float)envelope.Width + ii.Paddings.Horizontal + 0.5f*ii.Border.Horizontal,
                                                              (float)envelope.Height + ii.Paddings.Vertical + 0.5f * ii.Border.Vertical);
 
-                                _graphics.DrawBorder(envelope1, ii.Border);
+                                _graphics.DrawBorder(borderEnvelope, ii.Border);
 
                                 break;
                                 }
@@ -229,7 +229,7 @@ namespace Zalsatix.PDFFlow.Rendering
 
                 // An empty or "FontSpecific" encoding shows the raw string. Any other encoding
                 // name is passed through for conversion.
-                if (string.IsNullOrEmpty(font.EncodingName) || font.EncodingName == "FontSpecific")
+                if (string.IsNullOrEmpty(font.EncodingName) || font.EncodingName == EncodingNames.FontSpecific)
                 {
                     _graphics.ShowText(str);
                 }

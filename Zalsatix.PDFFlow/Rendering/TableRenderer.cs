@@ -42,15 +42,15 @@ namespace Zalsatix.PDFFlow.Rendering
             Render(tableSnapshot.TableLayout.FooterLayouts, tableSnapshot.TableLayout);
         }
 
-        private void Render(IEnumerable<TableRowLayoutUnit> rowLts, TableLayoutUnit root)
+        private void Render(IEnumerable<TableRowLayoutUnit> rowLayouts, TableLayoutUnit root)
         {
             // Header or footer lists may be null when the table has none.
-            if (rowLts is null)
+            if (rowLayouts is null)
             {
                 return;
             }
 
-            foreach (var row in rowLts)
+            foreach (var row in rowLayouts)
             {
                 foreach (var cell in row.CellLayouts)
                 {
@@ -63,8 +63,8 @@ namespace Zalsatix.PDFFlow.Rendering
                         // and border use the full cell rectangle.
                         var envelope = Envelope.Create(new XPoint(cell.AbsolutePosition.X + (float) cell.WorkArea.Margins.Left,
                                                                    cell.AbsolutePosition.Y + (float) cell.WorkArea.Margins.Top),
-                                                        new XSize((float)cell.WorkArea.Width - cell.WorkArea.Margins.Horizontal,
-                                                                  (float)cell.WorkArea.Height - cell.WorkArea.Margins.Vertical));
+                                                        new XSize(cell.WorkArea.Width - cell.WorkArea.Margins.Horizontal,
+                                                                  cell.WorkArea.Height - cell.WorkArea.Margins.Vertical));
                         _graphics.FillRectangle(envelope, tableCell.Style.BackColor.Value);
                     }
 

@@ -92,7 +92,6 @@ namespace Zalsatix.PDFFlow.Core.Events
 			return _assemblies
 				.SelectMany(assembly => assembly.GetTypes(), (assembly, type) => type)
 				.Where(type => type != handlerType && handlerType.IsAssignableFrom(type))
-				.Select(type => type)
 				.ToArray();
 		}
 	}

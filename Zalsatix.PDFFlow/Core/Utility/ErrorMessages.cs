@@ -13,10 +13,10 @@ namespace Zalsatix.PDFFlow.Core.Utility
         public static string FormatColorChannelErr(float value) =>
             $"The color channel value {value} must lie between 0 and 1.";
 
-        public static string FormatColorChannelErr2(string value) =>
+        public static string FormatColorChannelByteErr(string value) =>
             $"The color channel value {value} must lie between 0 and 255.";
 
-        public static string FormatColorChannelErr2(int value) => FormatColorChannelErr2(value.ToString());
+        public static string FormatColorChannelByteErr(int value) => FormatColorChannelByteErr(value.ToString());
 
         public static string FormatContentHasInvalidPosition(string message) =>
             $"{message} is invalid.";

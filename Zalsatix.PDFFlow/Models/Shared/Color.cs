@@ -133,7 +133,7 @@ namespace Zalsatix.PDFFlow.Models.Shared
         {
             if (f == 0) return 0f;
             if (f > 255)
-                throw new ArgumentOutOfRangeException(ErrorMessages.FormatColorChannelErr2(f.ToString()));
+                throw new ArgumentOutOfRangeException(ErrorMessages.FormatColorChannelByteErr(f.ToString()));
             // Rounds to three decimals, e.g. 128 gives 0.502.
             return Convert.ToSingle(Math.Round(f / 255f, 3, MidpointRounding.AwayFromZero));
         }
@@ -142,7 +142,7 @@ namespace Zalsatix.PDFFlow.Models.Shared
         {
             if (f == 0) return 0;
             if (f < 0 || f > 255)
-                throw new ArgumentOutOfRangeException(ErrorMessages.FormatColorChannelErr2(f));
+                throw new ArgumentOutOfRangeException(ErrorMessages.FormatColorChannelByteErr(f));
             return Convert.ToByte(Math.Round((float)(f / 255), 0, MidpointRounding.AwayFromZero));
         }
 
