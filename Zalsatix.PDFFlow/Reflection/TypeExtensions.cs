@@ -107,9 +107,7 @@ namespace Zalsatix.PDFFlow.Reflection
             // Non-array collections use their first generic argument, so for
             // Dictionary<TKey,TValue> this gives TKey. A non-generic type uses the argument of
             // the IEnumerable<T> it implements.
-            var gt = (type.IsGenericType ? type : type.GetInterface(typeof(IEnumerable<>).Name)).GetGenericArguments()[0];
-
-            return gt;
+            return (type.IsGenericType ? type : type.GetInterface(typeof(IEnumerable<>).Name)).GetGenericArguments()[0];
         }
 
 
@@ -172,13 +170,12 @@ namespace Zalsatix.PDFFlow.Reflection
         /// <returns>The actual underlying data type of the nullable or regular type</returns>
         public static Type GetUnderlyingType(this Type type)
         {
-            Type nullableCheck = type;
             // Only Nullable<T> is unwrapped; every other type is returned as it is.
-            if (nullableCheck.IsGenericType && nullableCheck.GetGenericTypeDefinition() == _nullableType)
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == _nullableType)
             {
-                return Nullable.GetUnderlyingType(nullableCheck);
+                return Nullable.GetUnderlyingType(type);
             }
-            return nullableCheck;
+            return type;
         }
 
 

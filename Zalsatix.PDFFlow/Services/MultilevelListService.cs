@@ -91,7 +91,7 @@ namespace Zalsatix.PDFFlow.Services
         /// Counts same-level elements back to the nearest shallower one, so numbering restarts
         /// under each new parent; deeper elements are skipped without stopping the count.
         /// </summary>
-        private int GetNumberOnCurrentLevel(int lastElementNum)
+        private int GetNumberOnCurrentLevel(int elementIndex)
         {
             List<ListLevelCacheElement> numberingList;
 
@@ -104,10 +104,10 @@ namespace Zalsatix.PDFFlow.Services
                 numberingList = documentFlowList;
             }
 
-            uint curentLevel = numberingList.ElementAt(lastElementNum).Level;
+            uint curentLevel = numberingList.ElementAt(elementIndex).Level;
             int groupStackedValue = 0;
 
-            for (int i = lastElementNum; i >= 0; --i)
+            for (int i = elementIndex; i >= 0; --i)
             {
                 var element = numberingList.ElementAt(i);
                 if (element.Level < curentLevel)

@@ -59,7 +59,7 @@ namespace Zalsatix.PDFFlow.Models.Content
             IList<TableRow> footerRows,
             bool showHeaders,
             bool repeatHeaders,
-            bool PartialTableBorders,
+            bool partialTableBorders,
             bool automaticMultipageSpreadMode,
             XUnit width,
             XUnit height,
@@ -91,7 +91,7 @@ namespace Zalsatix.PDFFlow.Models.Content
             FooterRows = footerRows;
             ShowHeaders = showHeaders;
             RepeatHeaders = repeatHeaders;
-            this.PartialTableBorders = PartialTableBorders;
+            PartialTableBorders = partialTableBorders;
 
             // Border widths are computed lazily from the rows on first use, so rows must be
             // complete before Width or any border width is read; later changes to Rows are not
@@ -199,7 +199,7 @@ namespace Zalsatix.PDFFlow.Models.Content
 
         public TableCellStyle ContentRowStyle => TableBuilder.FromTableCellFormattingToCellStyle(TableContentRowFormatting);
 
-        public TableCellStyle AltRowStylee => TableBuilder.FromTableCellFormattingToCellStyle(TableAltRowFormatting);
+        public TableCellStyle AltRowStyle => TableBuilder.FromTableCellFormattingToCellStyle(TableAltRowFormatting);
 
         public TableCellStyle HeaderRowStyle => TableBuilder.FromTableCellFormattingToCellStyle(TableHeaderRowFormatting);
 

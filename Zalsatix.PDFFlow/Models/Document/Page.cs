@@ -43,7 +43,7 @@ namespace Zalsatix.PDFFlow.Models.Document
         {
             // Margins go through TryConvertFromPercent against the page width before subtraction.
             // The float result is wrapped back as points.
-            return (XUnit)(Width - Width.TryConvertFromPercent(Margins.Left) - Width.TryConvertFromPercent(Margins.Right));
+            return Width - Width.TryConvertFromPercent(Margins.Left) - Width.TryConvertFromPercent(Margins.Right);
         }
     }
 }

@@ -26,7 +26,7 @@ namespace Zalsatix.PDFFlow.Models.Shared
             // Unset widths, and XUnits without a value, are skipped.
             if (LineWidth != null)
                 if (LineWidth.Value.HasValue())
-                    Precondition.NotNegative((float)LineWidth.Value, null, context);
+                    Precondition.NotNegative(LineWidth.Value, null, context);
         }
 
         /// <summary>

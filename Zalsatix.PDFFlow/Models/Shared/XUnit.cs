@@ -382,20 +382,20 @@ namespace Zalsatix.PDFFlow.Models.Shared
         /// In the invariant culture a comma groups thousands and a dot marks decimals, so
         /// "1,234.5mm" reads as 1234.5mm.
         /// </summary>
-        public static bool TryParse(string value, out XUnit r) => TryParse(value, CultureInfo.InvariantCulture, out r);
+        public static bool TryParse(string value, out XUnit result) => TryParse(value, CultureInfo.InvariantCulture, out result);
 
-        public static bool TryParse(string value, IFormatProvider formatProvider, out XUnit r)
+        public static bool TryParse(string value, IFormatProvider formatProvider, out XUnit result)
         {
-            // Every failing path returns false and sets r to 0pt.
+            // Every failing path returns false and sets result to 0pt.
             if (value == null)
             {
-                r = new XUnit(0, MeasurementUnit.Point);
+                result = new XUnit(0, MeasurementUnit.Point);
                 return false;
             }
             var match = MRegex.Match(value);
             if (!match.Success)
             {
-                r = new XUnit(0, MeasurementUnit.Point);
+                result = new XUnit(0, MeasurementUnit.Point);
                 return false;
             }
             // The regex admits separators that float.TryParse rejects for the culture, so "1_000"
@@ -403,47 +403,47 @@ namespace Zalsatix.PDFFlow.Models.Shared
             if (!float.TryParse(match.Groups["number"].Value, NumberStyles.Integer | NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands, formatProvider,
                 out var numberAsFloat))
             {
-                r = new XUnit(0, MeasurementUnit.Point);
+                result = new XUnit(0, MeasurementUnit.Point);
                 return false;
                 
             }
 
-            MeasurementUnit isize;
+            MeasurementUnit unit;
             switch (match.Groups["unit"].Value)
             {
                 case "%":
-                    isize = MeasurementUnit.Percent;
+                    unit = MeasurementUnit.Percent;
                     break;
                 // No suffix and "em" both mean points. "em" is not scaled by any font size.
                 case "":
                 case "pt":
                 case "em":
-                    isize = MeasurementUnit.Point;
+                    unit = MeasurementUnit.Point;
                     break;
                 case "mm":
-                    isize = MeasurementUnit.Millimeter;
+                    unit = MeasurementUnit.Millimeter;
                     break;
                 case "cm":
-                    isize = MeasurementUnit.Centimeter;
+                    unit = MeasurementUnit.Centimeter;
                     break;
                 // A single quote means inches: "2'" gives 2in.
                 case "'":
                 case "in":
-                    isize = MeasurementUnit.Inch;
+                    unit = MeasurementUnit.Inch;
                     break;
                 case "px":
-                    isize = MeasurementUnit.Pixel;
+                    unit = MeasurementUnit.Pixel;
                     break;
                 // Page values parse, but Point, ToString and ConvertType throw for them.
                 case "pg":
-                    isize = MeasurementUnit.Page;
+                    unit = MeasurementUnit.Page;
                     break;
                 default:
-                    r = new XUnit(0, MeasurementUnit.Point);
+                    result = new XUnit(0, MeasurementUnit.Point);
                     return false;
             }
 
-            r = new XUnit(numberAsFloat, isize);
+            result = new XUnit(numberAsFloat, unit);
             return true;
         }
     }
