@@ -68,8 +68,7 @@ namespace RalriTix.ViewModels
 
         async Task CargarCliente(long id)
         {
-            var _cliente = await _clienteRepositories.Get(id);
-            var cliente = _cliente;
+            var cliente = await _clienteRepositories.Get(id);
             // The zone is chosen from the zones the constructor's load ends with, so that load
             // cannot replace them afterwards and drop the picker's selection.
             await cargarZonas;
@@ -217,8 +216,6 @@ namespace RalriTix.ViewModels
                 }
 
                 Clientes = new ObservableCollection<Cliente>(listadoclientesbuscados.Distinct());
-
-                int cantidad = Clientes.Count;
             }
             catch (Exception)
             {
@@ -362,10 +359,6 @@ namespace RalriTix.ViewModels
 
         private async Task _SeleccionarClienteCobro(Cliente cliente)
         {
-            CobroDetalle cobrodetalle = new CobroDetalle()
-            {
-                RazonSocial = cliente.RazonSocial
-            };
            // Absolute route, so the collection detail page is reached from whatever stack the list
            // sits on.
            await Shell.Current.GoToAsync($"//CobroPage/CobroDetallePage?idcliente={cliente.IdCliente}");

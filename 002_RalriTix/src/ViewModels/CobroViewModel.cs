@@ -49,7 +49,7 @@ namespace RalriTix.ViewModels
         private Command abrirClienteCommand;
         private Command productCommand;
         private Command registrarCobroCommand;
-        private Command guardarPedidoCommand;
+        private Command guardarCobroCommand;
         private Command guardarPedidoPDFCommand;
         private Command regresarPedidoCommand;
         private Command loadTempCobroDetailCommand;
@@ -335,12 +335,10 @@ namespace RalriTix.ViewModels
         /// </summary>
         private async Task ExecuteRemoveItemCommand(TempCobroDetalle parameter)
         {
-            var auxiliar = parameter;
-
-            var input = await UserDialogs.Instance.ConfirmAsync("Se eliminara el Cobro Registrado " + auxiliar.Referencia, "Eliminar Cobro", "Confirmar", "Regresar");
+            var input = await UserDialogs.Instance.ConfirmAsync("Se eliminara el Cobro Registrado " + parameter.Referencia, "Eliminar Cobro", "Confirmar", "Regresar");
             if (input)
             {
-                var respuesta = await _context.DeleteItemAsync(auxiliar);
+                var respuesta = await _context.DeleteItemAsync(parameter);
                 if (respuesta == 0)
                     UserDialogs.Instance.Toast("No se puedo eliminar el cobro");
                 else
@@ -458,7 +456,7 @@ namespace RalriTix.ViewModels
             await Shell.Current.GoToAsync("//CobroPage/CobroDetallePage");
         }
 
-        public ICommand GuardarCobroCommand => guardarPedidoCommand ?? (guardarPedidoCommand = new Command(async () => await GuardarCobro()));
+        public ICommand GuardarCobroCommand => guardarCobroCommand ?? (guardarCobroCommand = new Command(async () => await GuardarCobro()));
         /// <summary>
         /// A collection with no lines is never turned into a saved Cobro. After a successful save
         /// the pending list is reloaded so the screen shows the new state.
@@ -717,9 +715,9 @@ namespace RalriTix.ViewModels
                 // when no address is configured.
                 var ruta = DependencyService.Get<IAccessFile>().CreateCobroPdf(Encabezado, CobroDetalles,"", false);
 
-                var c = await _context.GetItemsAsync<Configuracion>();
+                var configuraciones = await _context.GetItemsAsync<Configuracion>();
                 // First() throws when the Configuracion table is empty.
-                var config = c.First();
+                var config = configuraciones.First();
 
                 if (string.IsNullOrWhiteSpace(config.CorreosAdministrativos)) {
 
@@ -779,8 +777,8 @@ namespace RalriTix.ViewModels
         {
             // First() throws when the Configuracion table is empty. The text goes to the
             // configured admin phone number.
-            var c = await _context.GetItemsAsync<Configuracion>();
-            var config = c.First();
+            var configuraciones = await _context.GetItemsAsync<Configuracion>();
+            var config = configuraciones.First();
 
             await Chat.Open(config.TelefonoAdministrativo, ConvertirCobroAString(Encabezado, CobroDetalles));
         }

@@ -75,10 +75,9 @@ namespace RalriTix.ViewModels
 
         async Task ExecuteRemoveItemCommand(Cobro item)
         {
-            Cobro _item = item;
             // Confirm comes before delete, and the list reloads from the repository afterwards,
             // not by removing the item in memory.
-            bool input = await UserDialogs.Instance.ConfirmAsync($"Se eliminara el cobro {_item.Id.ToString()}", "Eliminar cobro", "Confirmar", "Regresar");
+            bool input = await UserDialogs.Instance.ConfirmAsync($"Se eliminara el cobro {item.Id.ToString()}", "Eliminar cobro", "Confirmar", "Regresar");
             if(input)
             {
                 await _cobrosRepositories.Delete(item.Id);
@@ -86,13 +85,13 @@ namespace RalriTix.ViewModels
             }
         }
 
-        ObservableCollection<Cobro> pedidos;
+        ObservableCollection<Cobro> cobros;
         public ObservableCollection<Cobro> Cobros
         {
-            get { return pedidos; }
+            get { return cobros; }
             set
             {
-                pedidos = value;
+                cobros = value;
                 OnPropertyChanged(nameof(Cobros));
             }
         }
@@ -100,11 +99,10 @@ namespace RalriTix.ViewModels
         async Task LoadItems()
         {
             var datos = await _cobrosRepositories.Gets();
-            var _datos = datos.ToList();
             
                 // Newest first by FechaCierre; items with equal dates keep the repository order
                 // because OrderByDescending is stable.
-                Cobros = new ObservableCollection<Cobro>(_datos.OrderByDescending(x => x.FechaCierre));
+                Cobros = new ObservableCollection<Cobro>(datos.OrderByDescending(x => x.FechaCierre));
             
             
         }

@@ -172,11 +172,10 @@ namespace RalriTix.ViewModels
         }
         private async Task ExecuteRemoveItemCommand(TempPedidoDetalle parameter)
         {
-            var tmp = parameter as TempPedidoDetalle;
             // Only draft lines can be removed. The user must confirm before anything is deleted.
-            if (await Acr.UserDialogs.UserDialogs.Instance.ConfirmAsync("Se eliminara el producto " + tmp.DescripcionProducto, "Eliminar producto", "Confirmar", "Regresar"))
+            if (await Acr.UserDialogs.UserDialogs.Instance.ConfirmAsync("Se eliminara el producto " + parameter.DescripcionProducto, "Eliminar producto", "Confirmar", "Regresar"))
             {
-                var respuesta = await _context.DeleteItemAsync<TempPedidoDetalle>(tmp);
+                var respuesta = await _context.DeleteItemAsync<TempPedidoDetalle>(parameter);
                 // The delete returns the number of rows removed, so 0 means the line was not
                 // deleted.
                 if (respuesta == 0)
@@ -513,17 +512,17 @@ namespace RalriTix.ViewModels
 
             return mensaje.ToString();
         }
-        private ICommand enviarEmailappCommand;
+        private ICommand enviarEmailCommand;
         public ICommand EnviarEmailCommand
         {
             get
             {
-                if (enviarEmailappCommand == null)
+                if (enviarEmailCommand == null)
                 {
-                    enviarEmailappCommand = new Command(async () => await CompartirEmail());
+                    enviarEmailCommand = new Command(async () => await CompartirEmail());
                 }
 
-                return enviarEmailappCommand;
+                return enviarEmailCommand;
             }
         }
 
@@ -589,7 +588,7 @@ namespace RalriTix.ViewModels
         {
             try
             {
-                string rutaPDF = DependencyService.Get<IAccessFile>().CreatePedidoPdf(Encabezado, ProductosPedidos,true);
+                DependencyService.Get<IAccessFile>().CreatePedidoPdf(Encabezado, ProductosPedidos,true);
                 UserDialogs.Instance.Toast("Documento creado con exito");
             }
             catch (Exception ex)

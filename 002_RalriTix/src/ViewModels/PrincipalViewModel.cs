@@ -80,7 +80,7 @@ namespace RalriTix.ViewModels
             {
                 List<UltimateXF.Widget.Charts.Models.EntryChart> entries = new();
 
-                ICollection<Cliente> cliente = await _clienteRepositories.Gets();
+                ICollection<Cliente> clientes = await _clienteRepositories.Gets();
                 ICollection<Pedido> pedidos = await _pedidosRepositories.Gets();
                 ICollection<Cobro> cobros = await _cobroRepositories.Gets();
                 ICollection<Producto> productos = await _productoRepositories.Gets();
@@ -88,13 +88,13 @@ namespace RalriTix.ViewModels
                 // overwritten, so the property setter fires just on first load.
                 if (DatosPrincipal == null)
                     DatosPrincipal = new PrincipalResponse();
-                DatosPrincipal.CantidadClientes = cliente.Count;
+                DatosPrincipal.CantidadClientes = clientes.Count;
                 DatosPrincipal.CantidadPedidos = pedidos.Count;
                 DatosPrincipal.CantidadProductos = productos.Count;
                 DatosPrincipal.CantidadCobros = cobros.Count;
                 // Clients with status 0 or 1 still await upload; after a sync they are moved to 2
                 // or 3 and drop out of this count.
-                DatosPrincipal.CantidadClientesPorSincronizar = cliente.Where(x => x.Status == 0 || x.Status == 1).Count();
+                DatosPrincipal.CantidadClientesPorSincronizar = clientes.Where(x => x.Status == 0 || x.Status == 1).Count();
                 DatosPrincipal.CantidadCobrosPorSincronizar = cobros.Where(x => !x.Sincronizado).Count();
                 DatosPrincipal.CantidadPedidosPorSincronizar = pedidos.Where(x => !x.Sincronizado).Count();
 
@@ -116,11 +116,11 @@ namespace RalriTix.ViewModels
                 }
 
                 // Twelve colours, one for each monthly bar.
-                var dataSet4 = new UltimateXF.Widget.Charts.Models.BarChart.BarDataSet(entries, "Bar DataSet 1")
+                var barDataSet = new UltimateXF.Widget.Charts.Models.BarChart.BarDataSet(entries, "Bar DataSet 1")
                 {
                     Colors = new List<Color> { Color.Accent, Color.Azure, Color.Bisque, Color.Gray, Color.Green, Color.Chocolate, Color.Black, Color.Accent, Color.Azure, Color.Bisque, Color.Gray, Color.Green }
                 };
-                DatosPedidosMensuales= new UltimateXF.Widget.Charts.Models.BarChart.BarChartData(new List<UltimateXF.Widget.Charts.Models.BarChart.IBarDataSet> { dataSet4 });
+                DatosPedidosMensuales= new UltimateXF.Widget.Charts.Models.BarChart.BarChartData(new List<UltimateXF.Widget.Charts.Models.BarChart.IBarDataSet> { barDataSet });
 
                 // Raised by hand because the count fields were set on the existing object, which
                 // fires no change for DatosPrincipal itself.
@@ -148,8 +148,6 @@ namespace RalriTix.ViewModels
             IsBusy = true;
             try
             {
-                bool sync = false;
-
                 // Two checks are made: the platform reports internet access, and the injected
                 // INetworkAvailable service confirms the network can actually be reached.
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet)
@@ -227,7 +225,7 @@ namespace RalriTix.ViewModels
                             }
                         }
                         UserDialogs.Instance.Toast("Descargando informacion del servidor...");
-                        sync = await _syncRepositories.SyncGrupoProductos();
+                        await _syncRepositories.SyncGrupoProductos();
 
                         UserDialogs.Instance.Toast("Se finaliza la sincronizacion... ");
                         // Reloaded so the pending-upload counts reflect the records just marked.

@@ -162,9 +162,8 @@ namespace RalriTix.ViewModels
                 {
                     listadoproductosbuscados.AddRange(productos.Where(x => x.Descripcion.ToLower().Contains(item.ToLower()) || x.CodigoBarra.ToLower().Contains(item.ToLower())).ToList());
                 }
-                Products = new ObservableCollection<Producto>(OrdernarProductos(listadoproductosbuscados.Distinct().ToList()));;
+                Products = new ObservableCollection<Producto>(OrdernarProductos(listadoproductosbuscados.Distinct().ToList()));
                 NombreGrupo = "Resultado de busqueda";
-                var cantidad = Products.Count;
                 // Cleared before the image pass so the list can be used while images are still
                 // checked.
                 IsBusy = false;
@@ -203,7 +202,7 @@ namespace RalriTix.ViewModels
 
         async Task ExecuteAddProductQuantityCommand()
         {
-            bool result = await UserDialogs.Instance.ConfirmAsync("Would you like to confirm selection?", "Confirm Selection", "Yes", "No");
+            await UserDialogs.Instance.ConfirmAsync("Would you like to confirm selection?", "Confirm Selection", "Yes", "No");
         }
 
         async Task ExecuteLoadItemsCommand()
@@ -249,7 +248,6 @@ namespace RalriTix.ViewModels
                 var listaproductos = productos.Where(x => x.IdGrupo == gruposeleccionado.IdGrupo).ToList();
 
                 Products = new ObservableCollection<Producto>(OrdernarProductos(listaproductos));
-                var cantidad = Products.Count;
                 IsBusy = false;
                 await ValidarImagenes();
             }
@@ -307,10 +305,9 @@ namespace RalriTix.ViewModels
                         item.EsImagenActualizada = true;
                         await _productoRepositories.ActualizarProducto(item);
                     }
-                    var imagen = ImageService.GetFromDisk(item.NombreImagen);
-                    item.Imagen = imagen;
+                    item.Imagen = ImageService.GetFromDisk(item.NombreImagen);
                 }
-                i += 1; ;
+                i += 1;
                 ProgresoImagen = decimal.Divide(i, Products.Count);
                 OnPropertyChanged(nameof(Products));
             }
