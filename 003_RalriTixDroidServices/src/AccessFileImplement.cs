@@ -41,7 +41,7 @@ namespace RalriTix.Droid.Services
         /// Letter width minus the left and right margins. PageWidth is used as the length of the
         /// header rule so the line spans the text area.
         /// </summary>
-        internal static readonly XUnit PageWidth = (XUnit)((float)PredefinedSizeBuilder.ToSize(PaperSize.Letter).Width - ((float)Margins.Left + (float)Margins.Right));
+        internal static readonly XUnit PageWidth = PredefinedSizeBuilder.ToSize(PaperSize.Letter).Width - (Margins.Left + Margins.Right);
 
         /// <summary>
         /// Returns the full path of the PDF, or an empty string after showing the error as a toast.
@@ -119,7 +119,7 @@ namespace RalriTix.Droid.Services
 
             // A two-column layout with the client on the left (60%) and the document data on the
             // right (40%). Each side is filled with a nested table.
-            TableBuilder t1 = section.AddTable().SetWidth(XUnit.FromPercent(100))
+            TableBuilder infoTable = section.AddTable().SetWidth(XUnit.FromPercent(100))
                 .AddColumnPercentToTable("", 60)
                 .AddColumnPercentToTable("", 40)
                 .AddRow()
@@ -131,18 +131,18 @@ namespace RalriTix.Droid.Services
                 .ToTable();
 
 
-            TableRowBuilder row = t1.AddRow();
+            TableRowBuilder row = infoTable.AddRow();
 
             AddClientInfoPartToCell(row.AddCell(), encabezado);
             AddDocumentInfoPartToCell(row.AddCell(), encabezado);
 
-            t1.SetMarginBottom(10);
+            infoTable.SetMarginBottom(10);
 
            
             
             // The column percentages add up to 100. If a column is added or removed, adjust both
             // the widths here and the span of the total row.
-            TableBuilder t= section.AddTable().SetWidth(XUnit.FromPercent(100))
+            TableBuilder productosTable = section.AddTable().SetWidth(XUnit.FromPercent(100))
                 .AddColumnPercentToTable("Codigo",10)
                 .AddColumnPercentToTable("Descripcion",45)
                 .AddColumnPercentToTable("Uni",10)
@@ -152,15 +152,15 @@ namespace RalriTix.Droid.Services
 
             foreach (var item in productospedido) 
             {
-                TableRowBuilder removerow= t.AddRow();
-                AddProductsToTable(removerow, item);
+                TableRowBuilder productoRow = productosTable.AddRow();
+                AddProductsToTable(productoRow, item);
             }
 
             
 
             // The empty cell spans the first four columns, so "Total" lands under "Precio pre" and
             // the sum under "Precio tot". An empty order list prints a total of 0.00.
-            t.AddRow()
+            productosTable.AddRow()
                 .AddCellToRow("",4)
                 .AddCellToRow("Total")
                 .AddCellToRow(productospedido.Sum(x=>x.PrecioTotalSolicitado).ToString("0.00"))
@@ -362,7 +362,7 @@ namespace RalriTix.Droid.Services
 
 
 
-            TableBuilder t1 = section.AddTable().SetWidth(XUnit.FromPercent(100))
+            TableBuilder infoTable = section.AddTable().SetWidth(XUnit.FromPercent(100))
                 .AddColumnPercentToTable("", 60)
                 .AddColumnPercentToTable("", 40)
                 .AddRow()
@@ -374,18 +374,18 @@ namespace RalriTix.Droid.Services
                 .ToTable();
 
 
-            TableRowBuilder row = t1.AddRow();
+            TableRowBuilder row = infoTable.AddRow();
 
             AddVendedorInfoPartToCell(row.AddCell(), encabezado);
             AddDocumentCobroInfoPartToCell(row.AddCell(), encabezado);
 
-            t1.SetMarginBottom(10);
+            infoTable.SetMarginBottom(10);
 
 
 
             // These columns also add up to 100. The currency total rows below span the first four
             // columns, so "Total" sits under "Adic" and the amount under "Monto".
-            TableBuilder t = section.AddTable().SetWidth(XUnit.FromPercent(100))
+            TableBuilder cobrosTable = section.AddTable().SetWidth(XUnit.FromPercent(100))
                 .AddColumnPercentToTable("Tipo Cobro", 15)
                 .AddColumnPercentToTable("Factura", 15)
                 .AddColumnPercentToTable("Fecha", 10)
@@ -395,25 +395,25 @@ namespace RalriTix.Droid.Services
 
             foreach (var item in cobrosdetalles)
             {
-                TableRowBuilder removerow = t.AddRow();
-                AddCobrosToTable(removerow, item);
+                TableRowBuilder cobroRow = cobrosTable.AddRow();
+                AddCobrosToTable(cobroRow, item);
             }
 
             // Adds one total row per distinct TipoMonedaFormaPago, in order of first appearance.
             // An empty list adds no total rows, unlike the order PDF, which always prints a total.
             foreach (var grupoMoneda in cobrosdetalles.GroupBy(x => x.TipoMonedaFormaPago).ToList())
             {
-                t.AddRow()
+                cobrosTable.AddRow()
                     .AddCellToRow("", 4)
                     .AddCellToRow("Total " + grupoMoneda.First().SimboloFormaPago + " ")
                     .AddCellToRow(cobrosdetalles.Where(x => x.TipoMonedaFormaPago == grupoMoneda.Key).Sum(x => x.Monto).ToString("N2"))
                     .SetHorizontalAlignment(HorizontalAlignment.Center)
                     .ToTable();
             }
-            t.SetMarginBottom(10);
+            cobrosTable.SetMarginBottom(10);
 
 
-            TableBuilder t2 = section.AddTable().SetWidth(XUnit.FromPercent(60))
+            TableBuilder subtotalesTable = section.AddTable().SetWidth(XUnit.FromPercent(60))
                 .AddColumnPercentToTable("Tipo Cobro", 50)
                 .AddColumnPercentToTable("Cant Registros", 20)
                 .AddColumnPercentToTable("Montos", 30);
@@ -423,8 +423,8 @@ namespace RalriTix.Droid.Services
             List<IGrouping<int, ICobroDetalle>> gruposSubTotales = cobrosdetalles.GroupBy(x => x.IdFormaPago).ToList();
             foreach (var item in gruposSubTotales)
             {
-                TableRowBuilder removerow = t2.AddRow();
-                AddSubTotalToTable(removerow, item);
+                TableRowBuilder subtotalRow = subtotalesTable.AddRow();
+                AddSubTotalToTable(subtotalRow, item);
             }
 
 
@@ -484,7 +484,7 @@ namespace RalriTix.Droid.Services
         }
         private void AddVendedorInfoPartToCell(TableCellBuilder cell, ICobro encabezado)
         {
-            string razonsoc = Helpers.RemoveAccentsWithNormalization(encabezado.NombreVendedor);
+            string nombreVendedor = Helpers.RemoveAccentsWithNormalization(encabezado.NombreVendedor);
 
 
             cell.AddTable()
@@ -493,7 +493,7 @@ namespace RalriTix.Droid.Services
                 .AddColumnPercentToTable("", 75)
                 .AddRow()
                 .AddCellToRow("Nombre")
-                .AddCellToRow(razonsoc)
+                .AddCellToRow(nombreVendedor)
                 .ToTable()
                 .AddRow()
                 .AddCellToRow("Nro Vendedor")
