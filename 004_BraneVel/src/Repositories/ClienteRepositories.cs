@@ -21,7 +21,7 @@ namespace BraneVel.Repositories
 
         public async Task<Cliente> Create(Cliente obj)
         {
-            int clientecreado = await _context.SaveItemAsync(obj, true);
+            await _context.SaveItemAsync(obj, true);
 
             return obj;
         }
@@ -32,7 +32,7 @@ namespace BraneVel.Repositories
             if (cliente == null)
                 return false;
 
-            int respuesta = await _context.DeleteItemAsync(cliente);
+            await _context.DeleteItemAsync(cliente);
 
             return true;
         }
@@ -65,14 +65,12 @@ namespace BraneVel.Repositories
 
         public async Task<ICollection<Zona>> GetZonas()
         {
-            List<Zona> zonas = await _context.GetItemsAsync<Zona>();
-
-            return zonas;
+            return await _context.GetItemsAsync<Zona>();
         }
 
         public async Task<Cliente> Update(Cliente obj)
         {
-            int clienteactualizado=await _context.SaveItemAsync(obj, false);
+            await _context.SaveItemAsync(obj, false);
             return obj;
         }
 

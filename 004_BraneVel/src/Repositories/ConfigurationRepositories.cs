@@ -41,9 +41,7 @@ namespace BraneVel.Repositories
 
         public async Task<Configuracion> Get(long Id)
         {
-            Configuracion configuracion = await _databaseContext.GetItemAsync<Configuracion>(Id);
-
-            return configuracion;
+            return await _databaseContext.GetItemAsync<Configuracion>(Id);
         }
 
         public async Task<Configuracion> Get()
@@ -69,15 +67,13 @@ namespace BraneVel.Repositories
             else
             {
 
-                return configuraciones.ToList().First();
+                return configuraciones.First();
             }
         }
 
         public async Task<ICollection<Configuracion>> Gets()
         {
-            List<Configuracion> configuracion = await _databaseContext.GetItemsAsync<Configuracion>();
-
-            return configuracion;
+            return await _databaseContext.GetItemsAsync<Configuracion>();
         }
 
         public async Task<Configuracion> Update(Configuracion obj)

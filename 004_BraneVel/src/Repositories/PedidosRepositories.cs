@@ -35,8 +35,7 @@ namespace BraneVel.Repositories
 
         public async Task<Pedido> Get(long Id)
         {
-            Pedido pedido = await _context.GetItemAsync<Pedido>(Id);
-            return pedido;
+            return await _context.GetItemAsync<Pedido>(Id);
         }
 
         public async Task<ICollection<Pedido>> Gets()

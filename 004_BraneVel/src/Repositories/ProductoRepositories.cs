@@ -37,8 +37,7 @@ namespace BraneVel.Repositories
         {
             try
             {
-                var productos = await _databaseContext.GetItemsAsync<Producto>();
-                return productos;
+                return await _databaseContext.GetItemsAsync<Producto>();
             }
             catch (Exception)
             {
@@ -51,8 +50,7 @@ namespace BraneVel.Repositories
         {
             try
             {
-                var grupos=await _databaseContext.GetItemsAsync<GrupoProducto>();
-                return grupos;
+                return await _databaseContext.GetItemsAsync<GrupoProducto>();
             }
             catch (Exception)
             {

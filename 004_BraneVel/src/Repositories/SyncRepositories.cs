@@ -268,8 +268,7 @@ namespace BraneVel.Repositories
             var response = await ApiService<SyncRequest, SyncRequest>.Post(AppConstants.PostSync, datosenviar);
             if (response.IsSuccessStatusCode)
             {                
-                var respuesta = JsonConvert.DeserializeObject<SyncRequest>(await response.Content.ReadAsStringAsync());
-                return respuesta;
+                return JsonConvert.DeserializeObject<SyncRequest>(await response.Content.ReadAsStringAsync());
             }
             throw new Exception();
         }

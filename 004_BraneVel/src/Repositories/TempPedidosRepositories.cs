@@ -28,7 +28,7 @@ namespace BraneVel.Repositories
             if (obj.IdPedido == 0)
                 estainsertandopedido = true;
             
-            var respuesta = await _context.SaveItemAsync<TempPedido>(obj, estainsertandopedido);
+            await _context.SaveItemAsync<TempPedido>(obj, estainsertandopedido);
 
             return obj;
         }
@@ -99,7 +99,7 @@ namespace BraneVel.Repositories
             if (obj.IdPedido == 0)
                 estainsertandopedido = true;
             
-                var respuesta = await _context.SaveItemAsync<TempPedido>(obj, estainsertandopedido);
+                await _context.SaveItemAsync<TempPedido>(obj, estainsertandopedido);
 
             
             return obj;
@@ -241,7 +241,7 @@ namespace BraneVel.Repositories
                 obj.IdCliente = clientenuevo.IdCliente;
             }
 
-            var respuesta = await _context.SaveItemAsync<TempPedido>(obj, true);
+            await _context.SaveItemAsync<TempPedido>(obj, true);
 
 
             return obj;
@@ -257,9 +257,7 @@ namespace BraneVel.Repositories
         /// </summary>
         public async Task<TempPedido> Get(long Id)
         {
-            var items = await _context.GetItemAsync<TempPedido>(Id);
-
-            return items;
+            return await _context.GetItemAsync<TempPedido>(Id);
         }
 
         public async Task<ICollection<TempPedido>> Gets()
@@ -269,7 +267,7 @@ namespace BraneVel.Repositories
 
         public async Task<TempPedido> Update(TempPedido obj)
         {
-            var respuesta = await _context.SaveItemAsync<TempPedido>(obj, false);
+            await _context.SaveItemAsync<TempPedido>(obj, false);
 
             return obj;
         }

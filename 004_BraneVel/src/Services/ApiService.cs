@@ -16,11 +16,9 @@ namespace BraneVel.Services
             try
             {
                 HttpClientHandler httpClientHandler = new HttpClientHandler();
-                using var _Client = new HttpClient(httpClientHandler);
-                var content = await _Client.GetStringAsync(url);
-                var post = JsonConvert.DeserializeObject<T>(content, new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore });
-
-                return post;
+                using var client = new HttpClient(httpClientHandler);
+                var content = await client.GetStringAsync(url);
+                return JsonConvert.DeserializeObject<T>(content, new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore });
             }
             catch (Exception)
             {
@@ -37,9 +35,8 @@ namespace BraneVel.Services
             var contenido = JsonConvert.SerializeObject(obj);
             content.Add(new StringContent(contenido, Encoding.UTF8), "values");
             // The answer is read into memory before the client and its handler are disposed.
-            using var _Client = new HttpClient(httpClientHandler);
-            var response = await _Client.PostAsync(url, content);
-            return response;
+            using var client = new HttpClient(httpClientHandler);
+            return await client.PostAsync(url, content);
            
         }
         public static async Task<HttpResponseMessage> Post(string url, J obj, HttpClient httpClient)
@@ -47,9 +44,7 @@ namespace BraneVel.Services
             
             HttpContent httpContent = new StringContent(JsonConvert.SerializeObject(obj), Encoding.UTF8);
             httpContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
-            var response = await httpClient.PostAsync(url, httpContent);
-            
-            return response;
+            return await httpClient.PostAsync(url, httpContent);
            
         }
     }
