@@ -1,4 +1,4 @@
-// Stand-in for the Android calls 003 makes (Mono.Android): the device's API level and its external
+// Stand-in for the Android calls RalriTix.Droid makes (Mono.Android): the device's API level and its external
 // storage folder, both set in the stand-in phone's settings (PHONE_API_LEVEL, default 33;
 // PHONE_EXTERNAL_STORAGE, default a folder "sdcard" in local app data).
 using System;
