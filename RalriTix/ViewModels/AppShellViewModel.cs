@@ -185,12 +185,12 @@ namespace RalriTix.ViewModels
             // Awaits the load, so the command finishes only after the vendor data and version have
             // been set.
             this.CargarVendedorCommand = new Command(async () => await this.CargarValores());
-            // Not awaited: the call runs up to its first await before the constructor continues,
-            // and the rest finishes later; its failures are caught inside and shown in a prompt.
-            this.CargarValores();
             // Vendedor reads through this shared instance, so values written there are visible
             // wherever StaticVendor.Instance is used.
             this._vendor = GaldaLio.Models.StaticVendor.Instance;
+            // Not awaited: the call runs at once up to its first await that is still pending, and the
+            // rest finishes later; its failures are caught inside and shown in a prompt.
+            this.CargarValores();
         }
 
         /// <summary>
